@@ -1,0 +1,8 @@
+namespace soldier
+{
+    public enum EnumsMultiples : int
+    {
+        Buttons = 0,
+        BattleProperty
+    }
+}

@@ -1,0 +1,50 @@
+using soldier;
+using System;
+
+namespace soldier.Events
+{
+    public abstract class FF7EventIFKEY : FF7EventObjectFlow
+    {
+        protected FF7EventIFKEY(eventOpCodes pOpCode) : base(pOpCode)
+        {
+            EventType = eventFlowTypes.IF;
+        }
+        public Buttons Buttons
+        {
+            get
+            {
+                return (Buttons)((UInt16)Params["Buttons"]);
+            }
+            set
+            {
+                Params["Buttons"] = (long)(UInt16)value;
+            }
+        }
+        internal override void DecodeData()
+        {
+            Params.Clear();
+            Params.Add("Buttons", (long)(Data[1] * 256 + Data[2]));
+            ushort SearchJump = Data[3];
+            SearchJump += 3;
+            SearchTargetEvent(SearchJump, false);
+        }
+        internal override void EncodeData()
+        {
+            Data = new byte[Size];
+            Data[0] = (byte)OpCode;
+            Data[1] = (byte)((long)Params["Buttons"] >> 8);
+            Data[2] = (byte)((long)Params["Buttons"] & 255);
+            ushort lDataSize = CalculateJump(false);
+            if (lDataSize > 0)
+            {
+                Data[3] = (byte)(lDataSize & 255);
+            }
+        }
+    }
+    public class EVT_IFKEYOFF : FF7EventIFKEY
+    {
+        public EVT_IFKEYOFF() : base(eventOpCodes.EVT_IFKEYOFF)
+        {
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace ICSharpCode.SharpZipLib.Core
+{
+	public delegate void ProcessDirectoryHandler(object sender, DirectoryEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace ICSharpCode.SharpZipLib.Core
+{
+	public delegate void ProcessFileHandler(object sender, ScanEventArgs e);
+}

@@ -1,0 +1,9 @@
+namespace ICSharpCode.SharpZipLib.Zip.Compression
+{
+	public class DeflaterPending : PendingBuffer
+	{
+		public DeflaterPending() : base(65536)
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ICSharpCode.SharpZipLib.Zip
+{
+	public enum UseZip64
+	{
+		Off,
+		On,
+		Dynamic
+	}
+}
