@@ -523,7 +523,7 @@ namespace soldier
             //Begin UnknownNames
             for (int i = 0; i < m_nbrUnkNames; i++)
             {
-                ms.Write(System.Text.Encoding.Default.GetBytes(m_unkNames[i]), 0, m_unkNames[i].Length);
+                ms.Write(System.Text.Encoding.Latin1.GetBytes(m_unkNames[i]), 0, m_unkNames[i].Length);
                 for (int j = m_unkNames[i].Length; j < 8; j++)
                 {
                     ms.WriteByte(0);
@@ -536,7 +536,7 @@ namespace soldier
             //Begin Entities_Names_Model
             for (int i = 0; i < m_entities.Count; i++)
             {
-                ms.Write(System.Text.Encoding.Default.GetBytes(m_entities[i].Name), 0, m_entities[i].Name.Length);
+                ms.Write(System.Text.Encoding.Latin1.GetBytes(m_entities[i].Name), 0, m_entities[i].Name.Length);
 
                 for (int j = m_entities[i].Name.Length; j < 8; j++)
                 {
@@ -1231,7 +1231,7 @@ namespace soldier
                     if (string.IsNullOrEmpty(m_isoFile))
                     {
                         pPData = CFieldManager.Decompress(
-                            File.ReadAllBytes(new FileInfo(m_bsxFile).DirectoryName + "\\" + modelFile)).GetBuffer();
+                            File.ReadAllBytes(Path.Combine(new FileInfo(m_bsxFile).DirectoryName, modelFile))).GetBuffer();
                     }
                     else // Si on doit recharger le fichier depuis un ISO.
                     {
@@ -1516,7 +1516,7 @@ namespace soldier
             m_unkNames = new string[m_nbrUnkNames];
             int a = 0;
             for (byte i = 0; i < m_nbrUnkNames; i++) {
-                m_unkNames[i] = System.Text.Encoding.Default.GetString(m_decFile, 28 + 16 + a, 8);
+                m_unkNames[i] = System.Text.Encoding.Latin1.GetString(m_decFile, 28 + 16 + a, 8);
                 a += 8;
             }
 
@@ -1524,7 +1524,7 @@ namespace soldier
             for (byte i = 0; i < m_decFile[28 + 2]; i++) {
                 CFieldEntity entity = new CFieldEntity();
 
-                entity.Name = System.Text.Encoding.Default.GetString(m_decFile, 28 + 16 + a, 8);
+                entity.Name = System.Text.Encoding.Latin1.GetString(m_decFile, 28 + 16 + a, 8);
                 entity.Scripts = new CEventList[32];
 
                 // Deuxième initialisation (impérative)
@@ -1592,7 +1592,7 @@ namespace soldier
                 {
                     fin++;
                 }
-                m_messages[i] = System.Text.Encoding.Default.GetString(m_decFile, adrMsgs + m_adrMessages[i] + 2, fin - adrMsgs - m_adrMessages[i] - 2);
+                m_messages[i] = System.Text.Encoding.Latin1.GetString(m_decFile, adrMsgs + m_adrMessages[i] + 2, fin - adrMsgs - m_adrMessages[i] - 2);
 
                 if (!m_keepUnusedMessages && !IsMessageUsed(i))
                 {

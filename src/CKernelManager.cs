@@ -114,7 +114,7 @@ namespace soldier
             int l_dictionarySize;
             int l_messageIndex;
 
-            l_lstUnCompressed = new List<byte>(Encoding.Default.GetBytes(p_message));
+            l_lstUnCompressed = new List<byte>(Encoding.Latin1.GetBytes(p_message));
             l_lstCompressed = new List<byte>();
             l_iMinMatchLen = 10;
             l_dictionarySize = 64;
@@ -141,7 +141,7 @@ namespace soldier
                 {
                     l_lstCompressed.AddRange(l_lstUnCompressed);
                     p_lstCompressed.AddRange(l_lstUnCompressed);
-                    return Encoding.Default.GetString(l_lstCompressed.ToArray());
+                    return Encoding.Latin1.GetString(l_lstCompressed.ToArray());
                 }
             }
 
@@ -241,7 +241,7 @@ namespace soldier
 
             l_lstCompressed.AddRange(l_lstUnCompressed.GetRange(l_messageIndex, l_lstUnCompressed.Count - l_messageIndex));
             p_lstCompressed.AddRange(l_lstUnCompressed.GetRange(l_messageIndex, l_lstUnCompressed.Count - l_messageIndex));
-            return Encoding.Default.GetString(l_lstCompressed.ToArray());
+            return Encoding.Latin1.GetString(l_lstCompressed.ToArray());
         }
         /// <summary>
         /// This method loads the Sections from a KERNEL.BIN file buffer into the memory.
@@ -505,7 +505,7 @@ namespace soldier
                     List<byte> l_tempMessage;
                     int l_iEOLPos;
 
-                    l_tempMessage = new List<byte>(Encoding.Default.GetBytes(l_encodedMessage));
+                    l_tempMessage = new List<byte>(Encoding.Latin1.GetBytes(l_encodedMessage));
                     l_iEOLPos = 0;
                     l_iEOLPos = l_tempMessage.FindIndex(l_iEOLPos, new Predicate<byte>(code =>
                     {
@@ -521,7 +521,7 @@ namespace soldier
                             return code >= FIRST_COLOR_CODE && code <= LAST_COLOR_CODE;
                         }));
                     }
-                    l_encodedMessage = Encoding.Default.GetString(l_tempMessage.ToArray());
+                    l_encodedMessage = Encoding.Latin1.GetString(l_tempMessage.ToArray());
                 }
 
                 if (((int)p_num >= FIRST_TEXT_SECTION && (int)p_num <= LAST_DESCRIPTION_SECTION) || p_num == eKernelSections.BattleText)
@@ -530,7 +530,7 @@ namespace soldier
                     l_compressedMessage = l_encodedMessage;
 
                 if (l_compressedMessage.Length > 1)
-                    l_ms.Write(Encoding.Default.GetBytes(l_compressedMessage), 0, l_compressedMessage.Length);
+                    l_ms.Write(Encoding.Latin1.GetBytes(l_compressedMessage), 0, l_compressedMessage.Length);
                 else
                 {
                     l_compressedMessage = "";

@@ -352,7 +352,7 @@ namespace soldier
         public bool HasJump { get { return IsType(typeof(FF7EventObjectFlow)); } }
 
 
-        protected List<byte> EncodeOper(Int64 pValue, zlen pSize, bool pSign)
+        protected List<byte> EncodeOper(Int64 pValue, zlen pSize, bool pSign = false)
         {
             List<byte> retVal = new List<byte>();
             switch (pSize)
@@ -373,7 +373,7 @@ namespace soldier
             }
             return retVal;
         }
-        protected Int64 DecodeOper(byte[] pMem, ushort pAdr, zlen pSize, bool pSign)
+        protected Int64 DecodeOper(byte[] pMem, ushort pAdr, zlen pSize, bool pSign = false)
         {
             if (pSign)
             {

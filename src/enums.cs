@@ -1,4 +1,4 @@
-using System.Linq;
+﻿using System.Linq;
 
 namespace soldier
 {
@@ -651,6 +651,8 @@ namespace soldier
     public enum eventBanks
     {
         NONE,
+        NULL = 0,
+        FIELD = 0,
         GBYTE1,
         GWORD2,
         GBYTE3,
@@ -681,7 +683,8 @@ namespace soldier
         ELSE,
         WHILE,
         GOSUB,
-        INFINITE_LOOP
+        INFINITE_LOOP,
+        NONE
     };
 
     /// <summary>

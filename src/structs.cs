@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 
 namespace soldier
@@ -416,6 +416,30 @@ namespace soldier
         public byte blending;
         public byte deph;
         public byte ZZZ; //overturn
+    }
+
+    /// <summary>
+    /// Structure representing a folder of the CD image and its files
+    /// </summary>
+    public class StrArbo
+    {
+        public string FolderName;
+        public uint FolderSector;
+        public List<StrArboFile> Files;
+    }
+
+    /// <summary>
+    /// Structure representing a file record of the CD image
+    /// </summary>
+    public struct StrArboFile
+    {
+        public string FileName;
+        public uint FileSector;
+        public uint FileSize;
+        /// <summary>
+        /// position of the directory record in the image
+        /// </summary>
+        public uint FileRecordLocation;
     }
 
 }

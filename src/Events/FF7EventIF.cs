@@ -297,6 +297,42 @@ namespace soldier.Events
         };
         public delegate String DataToStringFunc(EVT_IFUB pEvent);
     }
+    public class EVT_IFUBL : FF7EventIF
+    {
+        public EVT_IFUBL() : base(eventOpCodes.EVT_IFUBL, 7)
+        {
+        }
+        internal override void DecodeData()
+        {
+            DecodeData(zlen.Z_BYTE, false, true);
+        }
+        internal override void EncodeData()
+        {
+            EncodeData(zlen.Z_BYTE, false, true);
+        }
+        public override String ToStringRuntime()
+        {
+            return DataToString(DecodeParamValue((StrVariables)FirstValue, zlen.Z_BYTE, false), DecodeParamValue((StrVariables)SecondValue, zlen.Z_BYTE, false));
+        }
+    }
+    public class EVT_IFUW : FF7EventIF
+    {
+        public EVT_IFUW() : base(eventOpCodes.EVT_IFUW, 8)
+        {
+        }
+        internal override void DecodeData()
+        {
+            DecodeData(zlen.Z_WORD, false, false);
+        }
+        internal override void EncodeData()
+        {
+            EncodeData(zlen.Z_WORD, false, false);
+        }
+        public override String ToStringRuntime()
+        {
+            return DataToString(DecodeParamValue((StrVariables)FirstValue, zlen.Z_WORD, false), DecodeParamValue((StrVariables)SecondValue, zlen.Z_WORD, false));
+        }
+    }
     public class EVT_IFPRTYQ : FF7EventObjectFlow
     {
         public EVT_IFPRTYQ() : base(eventOpCodes.EVT_IFPRTYQ)

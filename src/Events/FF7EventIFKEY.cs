@@ -41,6 +41,12 @@ namespace soldier.Events
             }
         }
     }
+    public class EVT_IFKEY : FF7EventIFKEY
+    {
+        public EVT_IFKEY() : base(eventOpCodes.EVT_IFKEY)
+        {
+        }
+    }
     public class EVT_IFKEYOFF : FF7EventIFKEY
     {
         public EVT_IFKEYOFF() : base(eventOpCodes.EVT_IFKEYOFF)

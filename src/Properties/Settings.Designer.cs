@@ -324,5 +324,17 @@ namespace soldier.Properties {
                 this["MAX_DAT_SIZE"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("----------------------------------------")]
+        public string SEPARATION {
+            get {
+                return ((string)(this["SEPARATION"]));
+            }
+            set {
+                this["SEPARATION"] = value;
+            }
+        }
     }
 }
