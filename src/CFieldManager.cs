@@ -583,7 +583,7 @@ namespace soldier
                         _offsetScript = _offsetNewScript;
 
                     ms.Seek(28 + offsetEA + _idE * 64 + _idS * 2, SeekOrigin.Begin);
-                    ms.Write(BitConverter.GetBytes(_offsetScript), 0, 2);
+                    ms.Write(BitConverter.GetBytes(tempBuffer.Length > 0 ? _offsetScript : (ushort)0), 0, 2);
 
                     if (tempBuffer.Length > 0) {
                         ms.Seek(_offsetScript + 28, SeekOrigin.Begin);
@@ -595,11 +595,11 @@ namespace soldier
             }
             //End Script
 
-            //Begin WalkMeshAdr
+            //Begin MessagesTableAdr
             m_adrTable = offsetS;
             ms.Seek(32, SeekOrigin.Begin);
             ms.Write(BitConverter.GetBytes(m_adrTable), 0, 2);
-            //End WalkMeshAdr
+            //End MessagesTableAdr
 
             ms.Seek(0, SeekOrigin.End);
 
@@ -1550,10 +1550,10 @@ namespace soldier
             a = 0;
             for (byte i = 0; i < m_decFile[28 + 2]; i++) {
                 for (byte j = 0; j < 32; j++) {
-                    ushort adrScript = BitConverter.ToUInt16(m_decFile, 28 + 16 + 8 * m_decFile[28 + 0] + 4 * m_nbrAkaos + 64 * i + j * 2);
+                    ushort adrScript = BitConverter.ToUInt16(m_decFile, 28 + 16 + 8 * m_decFile[28 + 0] + 8 * m_decFile[28 + 2] + 4 * m_nbrAkaos + 64 * i + j * 2);
 
                     if (adrScript != 0) {
-                        int i1 = 28 + 16 + 8 * m_decFile[28 + 0] + 4 * m_nbrAkaos + adrScript;
+                        int i1 = 28 + adrScript;
                         int i2 = i1;
                         
                         while (m_decFile[i2] != 0xFF)
@@ -1562,6 +1562,7 @@ namespace soldier
                         }
                         i2++; //Cas du 0xFF en dernier
 
+                        m_entities[i].ScriptData[j].Clear();
                         m_entities[i].ScriptData[j].AddRange(m_decFile.Skip(i1).Take(i2 - i1));
                         m_entities[i].Scripts[j] = this.GetEvents(m_entities[i].ScriptData[j].ToArray());
                                     
@@ -1570,81 +1571,77 @@ namespace soldier
             }
             a = 0;
 
-            // Extraction de l'adresse de la walkmesh
-            m_adrWalkmesh = BitConverter.ToUInt16(m_decFile, 32);
-
             m_adressPSX = new uint[7];
             for (int i = 0; i < 7; i++)
             {
-                m_adressPSX[i] = BitConverter.ToUInt32(m_decFile, 4 + i * 4);
+                m_adressPSX[i] = BitConverter.ToUInt32(m_decFile, i * 4);
             }
 
+            // Extraction de l'adresse de la walkmesh (section 2, depuis la section 1)
+            m_adrWalkmesh = (ushort)(m_adressPSX[1] - m_adressPSX[0]);
+
             // Lecture des messages
-            int adrMsgs = BitConverter.ToUInt16(m_decFile, m_adrTable) + m_adrTable;
+            m_adrTable = BitConverter.ToUInt16(m_decFile, 32);
+            int adrMsgs = 28 + m_adrTable;
             m_adrMessages = new ushort[BitConverter.ToUInt16(m_decFile, adrMsgs)];
             m_messages = new string[m_adrMessages.Length];
             for (int i = 0; i < m_adrMessages.Length; i++)
             {
                 m_adrMessages[i] = BitConverter.ToUInt16(m_decFile, adrMsgs + 2 + i * 2);
                 
-                int fin = adrMsgs + m_adrMessages[i] + 2;
+                int fin = adrMsgs + m_adrMessages[i];
                 while (m_decFile[fin] != 0xFF)
                 {
                     fin++;
                 }
-                m_messages[i] = System.Text.Encoding.Latin1.GetString(m_decFile, adrMsgs + m_adrMessages[i] + 2, fin - adrMsgs - m_adrMessages[i] - 2);
+                m_messages[i] = System.Text.Encoding.Latin1.GetString(m_decFile, adrMsgs + m_adrMessages[i], fin - adrMsgs - m_adrMessages[i] + 1);
 
                 if (!m_keepUnusedMessages && !IsMessageUsed(i))
                 {
                     WriteLineLog("Replaced unused message [" + i + "] with empty string.");
-                    m_messages[i] = " ";
+                    m_messages[i] = " \xFF";
                 }
             }
 
-            // Calcul de la taille de la walkmesh
-            int pos;
-            for (pos = adrMsgs; !(m_decFile[pos] == 0xFF && m_decFile[pos + 1] == 0xFF &&
-                m_decFile[pos + 2] == 0xFF && m_decFile[pos + 3] == 0xFF); pos++) ;
+            // Le bloc d'informations des modèles est à la toute fin du fichier
+            int posModels = m_decFile.Length - 4 - 8 * m_decFile[28 + 3];
+            for (int i = 0; i < m_decFile[28 + 3]; i++)
+            {
+                int p = posModels + 4 + i * 8;
+                StrModelInfos infos = new StrModelInfos();
+                infos.modele_yeux = m_decFile[p];
+                infos.num_bones = m_decFile[p + 1];
+                infos.num_parts = m_decFile[p + 2];
+                infos.num_anims = m_decFile[p + 3];
+                infos.unk = new byte[] { m_decFile[p + 4], m_decFile[p + 6] };
+                infos.model_visible = m_decFile[p + 5];
+                infos.char_id = m_decFile[p + 7];
+                m_models.Add(new CFieldModel(infos));
+            }
 
-            pos += 4;
-
-            int derniereAdresse;
-            derniereAdresse = BitConverter.ToUInt16(m_decFile, m_adrWalkmesh);
-
-            // Extraction des données Akao
+            // Extraction des données Akao : chaque bloc va jusqu'au suivant, le dernier jusqu'à la section 2
             if (m_nbrAkaos > 0)
             {
                 m_Akaos = new StrDataArea[m_nbrAkaos];
-                m_Akaos[0].data = new byte[m_adrWalkmesh - 12 - (int)m_adrAkaos[0]];
-
-                for (int i = 0; i < m_Akaos[0].data.Length; i++)
+                for (int i = 0; i < m_nbrAkaos; i++)
                 {
-                    m_Akaos[0].data[i] = (byte)m_decFile[m_adrAkaos[0] + 28 + 16 + i];
+                    uint fin = (i + 1 < m_nbrAkaos) ? m_adrAkaos[i + 1] : m_adrWalkmesh;
+                    m_Akaos[i].data = new byte[fin - m_adrAkaos[i]];
+                    m_Akaos[i].size = (uint)m_Akaos[i].data.Length;
+                    Array.Copy(m_decFile, 28 + m_adrAkaos[i], m_Akaos[i].data, 0, m_Akaos[i].data.Length);
                 }
             }
 
-            // Extraction de données inconnues (non utilisées comme l'air de rien)
+            // Extraction des sections 2 à 7 (non utilisées, gardées telles quelles), jusqu'aux informations des modèles
             m_otherDatas = new StrDataArea[5];
-            
-            m_otherDatas[0].data = new byte[12];
-            m_otherDatas[0].size = 12;
-            Array.Copy(m_decFile, m_adrWalkmesh - 12, m_otherDatas[0].data, 0, m_otherDatas[0].data.Length);
-
-            m_otherDatas[1].data = new byte[pos - m_adrWalkmesh + 12];
-            m_otherDatas[1].size = (uint)m_otherDatas[1].data.Length;
-            Array.Copy(m_decFile, m_adrWalkmesh, m_otherDatas[1].data, 0, m_otherDatas[1].data.Length);
-
-            m_otherDatas[2].data = new byte[2];
-            m_otherDatas[2].size = (uint)m_otherDatas[2].data.Length;
-            Array.Copy(m_decFile, pos, m_otherDatas[2].data, 0, m_otherDatas[2].data.Length);
-
-            m_otherDatas[3].data = new byte[derniereAdresse];
-            m_otherDatas[3].size = (uint)m_otherDatas[3].data.Length;
-            Array.Copy(m_decFile, pos + 2, m_otherDatas[3].data, 0, m_otherDatas[3].data.Length);
-
-            m_otherDatas[4].data = new byte[m_decFile.Length - derniereAdresse - pos - 6];
-            m_otherDatas[4].size = (uint)m_otherDatas[4].data.Length;
-            Array.Copy(m_decFile, derniereAdresse + pos - 2, m_otherDatas[4].data, 0, m_otherDatas[4].data.Length);
+            for (int i = 0; i < 5; i++)
+            {
+                int debut = (int)(m_adressPSX[i + 1] - m_adressPSX[0]) + 28;
+                int fin = (i < 4) ? (int)(m_adressPSX[i + 2] - m_adressPSX[0]) + 28 : posModels;
+                m_otherDatas[i].data = new byte[fin - debut];
+                m_otherDatas[i].size = (uint)m_otherDatas[i].data.Length;
+                Array.Copy(m_decFile, debut, m_otherDatas[i].data, 0, m_otherDatas[i].data.Length);
+            }
 
             WriteLineLog(Environment.NewLine + m_myParams.SEPARATION);
         }
@@ -2447,6 +2444,7 @@ namespace soldier
 
                                     adWin = _evtMsgsIndex;
                                     _evtMsgsIndex++;
+                                    isWindow = true;
                                 }
 
                                 if (isWindow) {
@@ -2575,11 +2573,12 @@ namespace soldier
 
             foreach (string msg in pMsgs) {
                 if (msg.Length == 0) {
+                    msgId++;
                     continue;
                 }
 
                 int _maxLgn, _maxCol, _cD, _cF;    // Non utilisé dans ce cas
-                AnalyzeMessage(msg, out _maxLgn, out _maxCol, out _cD, out _cF);
+                AnalyzeMessage(m_res.EncodeString(msg), out _maxLgn, out _maxCol, out _cD, out _cF);
 
                 if (_maxLgn * 16 > m_myParams.WINDOW_MAX_Y) {
                     rep.Add(string.Format("{0} : Message {1:D3} is too tall ({2} pixels > {3} MAX)",
