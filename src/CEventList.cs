@@ -126,7 +126,7 @@ namespace soldier
                     EVTFLOW_IF _if = new EVTFLOW_IF();
 
                     //Prepare the condition
-                    _if.Condition.exprs.Add(new FlowExpression(_ev.FirstValue, _ev.SecondValue, _ev.Condition));
+                    _if.Condition.exprs.Add(new FlowExpression(_ev.FirstValue, _ev.SecondValue, _ev.Condition) { opCode = _ev.OpCode });
                     _if.Condition.link = soldier.Events.eventExpressionLink.NONE;
                     _if.Jump = _ev.Jump;
                     _if.JumpToEnd = _ev.JumpToEnd;
@@ -195,7 +195,7 @@ namespace soldier
                 }
 
 
-                if (_evtPotentialJMPF.OpCode == eventOpCodes.EVT_JMPF || (_evtPotentialJMPF.OpCode == eventOpCodes.EVT_JMPFL && ((FF7EventJMP)_evtPotentialJMPF).Jump != _evtJMPDestination.Id))
+                if (_evtPotentialJMPF.OpCode == eventOpCodes.EVT_JMPF || (_evtPotentialJMPF.OpCode == eventOpCodes.EVT_JMPFL && (_evtJMPDestination == null || ((FF7EventJMP)_evtPotentialJMPF).Jump != _evtJMPDestination.Id)))
                 {
                     _evtPotentialJMPF.EventType = eventFlowTypes.ELSE;   //So, it's an "else"
                 }
@@ -265,10 +265,15 @@ namespace soldier
                 {
                     return pMatch.EventType == eventFlowTypes.ELSE_IF;
                 });
+            lstELSEIF.Reverse();
             foreach (EVTFLOW_IF _evElseIf in lstELSEIF)
             {
+                // The branch before jumps to the end of the chain, as the JMPF that ends this one's body does
                 EVT_JMPF _jmpf = new EVT_JMPF();
-                _jmpf.Jump = _evElseIf.Jump;
+                FF7EventObject _endOfBody = _evElseIf.JumpToEnd ? this[Count - 1] : this[IndexOf(_evElseIf.Jump) - 1];
+                FF7EventObjectFlow _endOfChain = _endOfBody.IsType(typeof(FF7EventJMP)) ? (FF7EventObjectFlow)_endOfBody : _evElseIf;
+                _jmpf.Jump = _endOfChain.Jump;
+                _jmpf.JumpToEnd = _endOfChain.JumpToEnd;
                 _evElseIf.CurrentScript.Insert(_evElseIf.CurrentScript.IndexOf(_evElseIf.Id), _jmpf);
                 _evElseIf.EventType = eventFlowTypes.IF;
             }
@@ -292,6 +297,14 @@ namespace soldier
                 if (this.IndexOf(_evRepeatUntil.Id) > 0)
                     _previousEvt = this[this.IndexOf(_evRepeatUntil.Id) - 1];
 
+                // The test goes back to the end of the loop, before its exit
+                FF7EventObject _loopStart = this[this.IndexOf(_evRepeatUntil.Id) + 1];
+                this.Remove(_evRepeatUntil, false, true);
+                if (_evRepeatUntil.JumpToEnd)
+                    this.Add(_evRepeatUntil);
+                else
+                    this.Insert(this.IndexOf(_evRepeatUntil.Jump), _evRepeatUntil);
+
                 FF7EventObject _nextEvt = null;
                 if (this.IndexOf(_evRepeatUntil.Id) < (this.Count - 1))
                     _nextEvt = this[this.IndexOf(_evRepeatUntil.Id) + 1];
@@ -305,7 +318,7 @@ namespace soldier
                 else
                     this.Insert(IndexOf(_nextEvt.Id), _jmpToPutBefore);
 
-                _jmpToPutBefore.Jump = _jumpEvt.Id;
+                _jmpToPutBefore.Jump = _loopStart.Id;
 
                 EVT_JMPF _jmpToPutAfterwards = new EVT_JMPF();
                 this.Insert(this.IndexOf(_jmpToPutBefore.Id), _jmpToPutAfterwards);
@@ -395,7 +408,7 @@ namespace soldier
                 //Now we have to decode all new events informations and remount all the data stream
                 for (int i = 0; i < _newLst.Count; ++i)
                 {
-                    this[i].EncodeData();
+                    _newLst[i].EncodeData();
                 }
             }
 

@@ -1570,6 +1570,7 @@ namespace soldier
                 }
             }
             a = 0;
+            BuildCalling();
 
             m_adressPSX = new uint[7];
             for (int i = 0; i < 7; i++)
@@ -2693,6 +2694,10 @@ namespace soldier
                 return (new List<byte>()).ToArray();
             }
 
+            if (m_decodeFlow) {
+                pEvents.EncodeFlow();
+            }
+
             uint _size1 = pEvents.Length;
             pEvents.EncodeData();
             uint _size2 = pEvents.Length;
@@ -2702,7 +2707,7 @@ namespace soldier
             {
                 for (int i = pEvents.FindIndex(0, 
                     pObj => pObj.Params.ContainsKey("Jump") && ((FF7EventObjectFlow)pObj).JumpToEnd);
-                    i >= 0 && i < _size2; 
+                    i >= 0 && i < pEvents.Count; 
                     i = pEvents.FindIndex(i + 1,
                     pObj => pObj.Params.ContainsKey("Jump") && ((FF7EventObjectFlow)pObj).JumpToEnd))
                 {
@@ -2744,6 +2749,7 @@ namespace soldier
                     this.Entities[i].Scripts[j] = this.GetEvents(this.Entities[i].ScriptData[j].ToArray());
                 }
             }
+            BuildCalling();
         }
 
 

@@ -43,6 +43,8 @@ namespace soldier.Events {
         /// </summary>
         public eventOpCodes DetermineTypeIf(FlowExpression pExpr) {
             eventOpCodes opc = eventOpCodes.EVT_IFUB;
+            if (pExpr.opCode.HasValue)
+                return pExpr.opCode.Value;
             if (pExpr.ope1.IsWord() || pExpr.ope2.IsWord()) {
                 if ((pExpr.ope1.Bank == eventBanks.NULL && pExpr.ope1.Address < 0) || (pExpr.ope2.Bank == eventBanks.NULL && pExpr.ope2.Address < 0))
                     opc = eventOpCodes.EVT_IFSW;

@@ -8,6 +8,8 @@ namespace soldier.Events
         public StrVariables ope2;
         public eventConditions condLink;
         public FlowCondition cond;
+        /// <summary>Opcode of the IF this expression was decoded from (kept when saving).</summary>
+        public eventOpCodes? opCode;
         public FlowExpression(StrVariables pOpe1, StrVariables pOpe2, eventConditions pCond)
         {
             ope1 = pOpe1;
