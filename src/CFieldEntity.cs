@@ -72,7 +72,8 @@ namespace soldier
         private string m_name;
         private CEventList[] m_scripts;
         private List<byte>[] m_datas;
-        private bool m_has_model;
+        internal bool m_has_model;
+        internal CFieldModel m_model;
 
         #endregion
         #region Public's getters and setters
@@ -134,6 +135,8 @@ namespace soldier
             if (HasModel)
             {
                 int index = Scripts[0].FindIndex(0, pObj => pObj.OpCode == eventOpCodes.EVT_CHAR);
+                globalModelID l_id = m_model.ModelsInfos.GlobalModelId;
+                return (l_id >= globalModelID.Cloud && l_id <= globalModelID.Vincent) ? (eEntityType)l_id : eEntityType.FieldModel;
             }
             return eEntityType.Unknown;
 

@@ -1127,6 +1127,35 @@ namespace soldier
             return anims;
         }
 
+        /// <summary>
+        /// Fichier .BCX d'un modèle de personnage jouable, "" pour un autre modèle.
+        /// </summary>
+        private static string PlayerModelFile(ushort pModelId)
+        {
+            switch (pModelId)
+            {
+                case 256:
+                    return "CLOUD.BCX";
+                case 513:
+                    return "EARITH.BCX";
+                case 770:
+                    return "BALLET.BCX";
+                case 1027:
+                    return "TIFA.BCX";
+                case 1284:
+                    return "RED.BCX";
+                case 1541:
+                    return "CID.BCX";
+                case 1798:
+                    return "YUFI.BCX";
+                case 2055:
+                    return "KETCY.BCX";
+                case 2312:
+                    return "VINCENT.BCX";
+            }
+            return "";
+        }
+
         private void LoadInformationsBSX(byte[] pBuffer)
         {
             MemoryStream ms = CFieldManager.Decompress(pBuffer);
@@ -1146,6 +1175,7 @@ namespace soldier
 
             ms.Seek(offset, SeekOrigin.Begin);
             ms.Read(m_mh.unk, 0, m_mh.unk.Length);
+            offset += 4;
 
             if (m_mh.num_models != m_models.Count)
                 throw new FF7Exception("Incorrect number of models between DAT and BSX files: "
@@ -1190,37 +1220,7 @@ namespace soldier
                 cFM.m_anims = new List<StrModelAnimation>();
 
                 // Attention, à cause de la structure des fichiers des personnages jouables, il faut rajouter des choses
-                string modelFile = "";
-                switch (cFM.m_model_id)
-                {
-                    case 256:
-                        modelFile = "CLOUD.BCX";
-                        break;
-                    case 513:
-                        modelFile = "EARITH.BCX";
-                        break;
-                    case 770:
-                        modelFile = "BALLET.BCX";
-                        break;
-                    case 1027:
-                        modelFile = "TIFA.BCX";
-                        break;
-                    case 1284:
-                        modelFile = "RED.BCX";
-                        break;
-                    case 1541:
-                        modelFile = "CID.BCX";
-                        break;
-                    case 1798:
-                        modelFile = "YUFI.BCX";
-                        break;
-                    case 2055:
-                        modelFile = "KETCY.BCX";
-                        break;
-                    case 2312:
-                        modelFile = "VINCENT.BCX";
-                        break;
-                }
+                string modelFile = PlayerModelFile(cFM.m_model_id);
 
                 // Si le modèle est un modèle de joueur
                 if (modelFile.Length > 0)
@@ -1263,6 +1263,7 @@ namespace soldier
                     
                     cFM.m_anims = ReadAnims(pPData, pPData[secOffset + 4], offsetBones);
                     cFM.m_num_animations -= pPData[secOffset + 4];
+                    cFM.m_num_bcx_animations = pPData[secOffset + 4];
 
                 }
                 else
@@ -1298,7 +1299,7 @@ namespace soldier
             List<uint> oldAdressParties = new List<uint>();
             for (int i = 0; i < m_models.Count; i++)
             {
-                if (m_models[i].m_parts != null && m_models[i].m_model_id >> 8 <= 0) {
+                if (m_models[i].m_parts != null && PlayerModelFile(m_models[i].m_model_id) == "") {
 
                     m_models[i].m_num_parts = (byte) (m_models[i].m_parts.Count);
                     for (int j = 0; j < m_models[i].m_parts.Count; j++)
@@ -1321,7 +1322,7 @@ namespace soldier
             {
                 if (m_models[i].m_anims != null) {
                     m_models[i].m_num_animations = (byte) (m_models[i].m_anims.Count);
-                    for (int j = (m_models[i].m_model_id >> 8 > 0) ? 3 : 0; j < m_models[i].m_anims.Count; j++)
+                    for (int j = m_models[i].m_num_bcx_animations; j < m_models[i].m_anims.Count; j++)
                     {
                         ms.Write(m_models[i].m_anims[j].data, 0, m_models[i].m_anims[j].data.Length);
                         oldAdressParties.Add(m_models[i].m_anims[j].offset_data);
@@ -1360,7 +1361,7 @@ namespace soldier
                 ms.Write(BitConverter.GetBytes(m_models[i].m_offset_skeleton), 0, 4);
                 ms.Write(m_models[i].m_unk2, 0, 15);
 
-                if (m_models[i].m_bones != null && m_models[i].m_model_id >> 8 == 0)
+                if (m_models[i].m_bones != null && PlayerModelFile(m_models[i].m_model_id) == "")
                 {
                     ms.WriteByte(m_models[i].m_num_bones);
                 }
@@ -1371,7 +1372,7 @@ namespace soldier
 
                 ms.Write(m_models[i].m_unk3, 0, 11);
 
-                if (m_models[i].m_parts != null && m_models[i].m_model_id >> 8 == 0)
+                if (m_models[i].m_parts != null && PlayerModelFile(m_models[i].m_model_id) == "")
                 {
                     ms.WriteByte(m_models[i].m_num_parts);
                 }
@@ -1384,10 +1385,10 @@ namespace soldier
                 
                 if (m_models[i].m_anims != null)
                 {
-                    if (m_models[i].m_model_id >> 8 == 0) {
+                    if (PlayerModelFile(m_models[i].m_model_id) == "") {
                         ms.WriteByte(m_models[i].m_num_animations);
                     } else {
-                        ms.WriteByte((byte) (m_models[i].m_num_animations - 3));
+                        ms.WriteByte((byte) (m_models[i].m_num_animations - m_models[i].m_num_bcx_animations));
                     }
                 }
                 else
@@ -1413,7 +1414,7 @@ namespace soldier
                 ms.Write(BitConverter.GetBytes(m_models[i].m_offset_skeleton), 0, 4);
                 ms.Seek(0, SeekOrigin.End);
 
-                if (m_models[i].m_num_bones > 0 && m_models[i].m_model_id >> 8 == 0)
+                if (m_models[i].m_num_bones > 0 && PlayerModelFile(m_models[i].m_model_id) == "")
                 {
                     for (int j = 0; j < m_models[i].m_num_bones; j++)
                     {
@@ -1424,7 +1425,7 @@ namespace soldier
                     }
                 }
 
-                for (int j = 0; j < m_models[i].m_num_parts && m_models[i].m_model_id >> 8 == 0; j++)
+                for (int j = 0; j < m_models[i].m_num_parts && PlayerModelFile(m_models[i].m_model_id) == ""; j++)
                 {
                     ms.WriteByte(m_models[i].m_parts[j].unk);
                     ms.WriteByte(m_models[i].m_parts[j].bone_index);
@@ -1453,7 +1454,7 @@ namespace soldier
 
                 if (m_models[i].m_anims != null)
                 {
-                    for( int j = (m_models[i].m_model_id >> 8 > 0) ? 3 : 0; j < m_models[i].m_anims.Count; j++ )
+                    for( int j = m_models[i].m_num_bcx_animations; j < m_models[i].m_anims.Count; j++ )
                     {
                         ms.Write(BitConverter.GetBytes(m_models[i].m_anims[j].num_frames), 0, 2);
                         ms.WriteByte(m_models[i].m_anims[j].num_channels);
@@ -1618,6 +1619,13 @@ namespace soldier
                 infos.model_visible = m_decFile[p + 5];
                 infos.char_id = m_decFile[p + 7];
                 m_models.Add(new CFieldModel(infos));
+
+                int entity = GetAssociatedEntity(i);
+                if (entity >= 0)
+                {
+                    m_entities[entity].m_has_model = true;
+                    m_entities[entity].m_model = m_models[i];
+                }
             }
 
             // Extraction des données Akao : chaque bloc va jusqu'au suivant, le dernier jusqu'à la section 2

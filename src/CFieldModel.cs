@@ -15,6 +15,8 @@ namespace soldier
         internal Byte m_num_parts;
         internal Byte[] m_unk4;
         internal Byte m_num_animations;
+        /// <summary>Nombre d'animations lues dans le fichier .BCX d'un modèle de personnage jouable</summary>
+        internal Byte m_num_bcx_animations;
         internal List<StrModelBone> m_bones;
         internal List<StrModelPart> m_parts;
         internal List<StrModelAnimation> m_anims;
@@ -37,9 +39,10 @@ namespace soldier
             m_num_parts = p_model.m_num_parts;
             m_unk4 = p_model.m_unk4;
             m_num_animations = p_model.m_num_animations;
-            m_bones = new List<StrModelBone>(p_model.m_bones);
-            m_parts = new List<StrModelPart>(p_model.m_parts);
-            m_anims = new List<StrModelAnimation>(p_model.m_anims);
+            m_num_bcx_animations = p_model.m_num_bcx_animations;
+            m_bones = p_model.m_bones == null ? null : new List<StrModelBone>(p_model.m_bones);
+            m_parts = p_model.m_parts == null ? null : new List<StrModelPart>(p_model.m_parts);
+            m_anims = p_model.m_anims == null ? null : new List<StrModelAnimation>(p_model.m_anims);
             ModelsInfos = p_model.ModelsInfos;
         }
 
@@ -66,9 +69,10 @@ namespace soldier
             m_unk4[9] = p_model.m_unk4[9];
             m_unk4[10] = p_model.m_unk4[10];
             m_num_animations = p_model.m_num_animations;
-            m_bones = new List<StrModelBone>(p_model.m_bones);
-            m_parts = new List<StrModelPart>(p_model.m_parts);
-            m_anims = new List<StrModelAnimation>(p_model.m_anims);
+            m_num_bcx_animations = p_model.m_num_bcx_animations;
+            m_bones = p_model.m_bones == null ? null : new List<StrModelBone>(p_model.m_bones);
+            m_parts = p_model.m_parts == null ? null : new List<StrModelPart>(p_model.m_parts);
+            m_anims = p_model.m_anims == null ? null : new List<StrModelAnimation>(p_model.m_anims);
         }
 
         public CFieldModel(StrModelInfos p_infos)

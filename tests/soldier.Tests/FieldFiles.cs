@@ -36,9 +36,10 @@ namespace soldier.Tests
         /// <summary>
         /// The decompressed bytes of a field.
         /// </summary>
-        internal static byte[] Build(List<byte[]> p_texts, byte[][] p_akaos, byte[][][] p_scripts = null, byte[][] p_sections = null)
+        internal static byte[] Build(List<byte[]> p_texts, byte[][] p_akaos, byte[][][] p_scripts = null, byte[][] p_sections = null, byte[][] p_models = null)
         {
             p_scripts = p_scripts ?? Scripts;
+            p_models = p_models ?? new[] { ModelInfo };
             p_sections = p_sections ?? OtherSections;
             var s1 = new List<byte>();
             int l_akaoTable = 16 + 8 * p_scripts.Length;
@@ -46,7 +47,7 @@ namespace soldier.Tests
             int l_pos = l_scriptTable + 64 * p_scripts.Length;
             s1.AddRange(new byte[l_pos]);
             s1[2] = (byte)p_scripts.Length;
-            s1[3] = 1;
+            s1[3] = (byte)p_models.Length;
             s1[6] = (byte)p_akaos.Length;
             for (int e = 0; e < p_scripts.Length; e++)
             {
@@ -78,8 +79,9 @@ namespace soldier.Tests
                 Put(l_file, 4 * k, (int)l_ptr, 4);
                 if (k < 6) { l_ptr = (uint)(PSX_BASE + l_file.Count - 28); l_file.AddRange(p_sections[k]); }
             }
-            l_file.AddRange(new byte[] { 12, 0, 1, 0 });
-            l_file.AddRange(ModelInfo);
+            l_file.AddRange(BitConverter.GetBytes((ushort)(4 + 8 * p_models.Length)));
+            l_file.AddRange(BitConverter.GetBytes((ushort)p_models.Length));
+            foreach (byte[] l_model in p_models) l_file.AddRange(l_model);
             return l_file.ToArray();
         }
 
