@@ -1652,12 +1652,106 @@ namespace soldier
                 Array.Copy(m_decFile, debut, m_otherDatas[i].data, 0, m_otherDatas[i].data.Length);
             }
 
+            // Section 2 : walkmesh (nombre de secteurs, 3 vertices par secteur, puis les accès)
+            int sec = (int)(m_adressPSX[1] - m_adressPSX[0]) + 28;
+            m_walkmesh = new List<StrWalkmeshSector>();
+            for (int i = 0; i < BitConverter.ToUInt32(m_decFile, sec); i++)
+            {
+                StrWalkmeshSector sector = new StrWalkmeshSector();
+                sector.vertices = new StrWalkmeshVertex[3];
+                for (int v = 0; v < 3; v++)
+                {
+                    int p = sec + 4 + i * 24 + v * 8;
+                    sector.vertices[v].x = BitConverter.ToInt16(m_decFile, p);
+                    sector.vertices[v].y = BitConverter.ToInt16(m_decFile, p + 2);
+                    sector.vertices[v].z = BitConverter.ToInt16(m_decFile, p + 4);
+                    sector.vertices[v].res = BitConverter.ToInt16(m_decFile, p + 6);
+                }
+                m_walkmesh.Add(sector);
+            }
+
+            // Section 3 : tuiles du décor (couche 1 par groupes, pages de texture, sprites)
+            sec = (int)(m_adressPSX[2] - m_adressPSX[0]) + 28;
+            int adrTiles = sec + (int)BitConverter.ToUInt32(m_decFile, sec);
+            int adrPages = sec + (int)BitConverter.ToUInt32(m_decFile, sec + 4);
+            int adrSprites = sec + (int)BitConverter.ToUInt32(m_decFile, sec + 8);
+            int finSprites = sec + (int)BitConverter.ToUInt32(m_decFile, sec + 12);
+            m_nbTiles = new List<uint>();
+            for (int p = sec + 16; BitConverter.ToUInt16(m_decFile, p) != 0x7FFF; p += 6)
+            {
+                m_nbTiles.Add((uint)(BitConverter.ToUInt16(m_decFile, p + 2) + BitConverter.ToUInt16(m_decFile, p + 4)));
+            }
+            m_tiles = new List<StrLayer1Tile>[] { new List<StrLayer1Tile>(), new List<StrLayer1Tile>() };
+            m_tiles2 = new List<StrLayer2Tile>[] { new List<StrLayer2Tile>(), new List<StrLayer2Tile>() };
+            int minX = 0, minY = 0, maxX = 0, maxY = 0;
+            int[][] layers = { new int[] { adrTiles, adrPages, 8 }, new int[] { adrSprites, finSprites, 14 } };
+            for (int k = 0; k < 2; k++)
+            {
+                for (int p = layers[k][0]; p + layers[k][2] <= layers[k][1]; p += layers[k][2])
+                {
+                    m_tile = new StrLayer1Tile();
+                    m_tile.cibleX = BitConverter.ToInt16(m_decFile, p);
+                    m_tile.cibleY = BitConverter.ToInt16(m_decFile, p + 2);
+                    m_tile.srcX = m_decFile[p + 4];
+                    m_tile.srcY = m_decFile[p + 5];
+                    ushort pal = BitConverter.ToUInt16(m_decFile, p + 6);
+                    m_tile.ZZ1 = (byte)(pal & 0x3F);
+                    m_tile.palID = (byte)((pal >> 6) & 0x0F);
+                    m_tile.ZZ2 = (byte)(pal >> 10);
+                    m_tiles[k].Add(m_tile);
+                    minX = Math.Min(minX, m_tile.cibleX); minY = Math.Min(minY, m_tile.cibleY);
+                    maxX = Math.Max(maxX, m_tile.cibleX); maxY = Math.Max(maxY, m_tile.cibleY);
+                    if (k == 1)
+                    {
+                        // Sprite : sa page de texture, son groupe, son paramètre et son état
+                        m_tiles2[1].Add(ReadTexturePage(BitConverter.ToUInt16(m_decFile, p + 8)));
+                        m_tile3.group = (ushort)(BitConverter.ToUInt16(m_decFile, p + 10) & 0xFFF);
+                        m_tile3.param = (byte)(m_decFile[p + 12] & 0x7F);
+                        m_tile3.blending = (byte)(m_decFile[p + 12] >> 7);
+                        m_tile3.state = m_decFile[p + 13];
+                    }
+                }
+            }
+            // Une page de texture par groupe de la couche 1
+            for (int g = 0; g < m_nbTiles.Count; g++)
+            {
+                m_tiles2[0].Add(ReadTexturePage(BitConverter.ToUInt16(m_decFile, adrPages + g * 2)));
+            }
+            m_largeurMin = (ushort)-minX; m_hauteurMin = (ushort)-minY;
+            m_largeurMax = (ushort)maxX; m_hauteurMax = (ushort)maxY;
+
+            // Section 4 : caméra (3 axes en virgule fixe, 4096 = 1.0, puis les translations)
+            sec = (int)(m_adressPSX[3] - m_adressPSX[0]) + 28;
+            for (int i = 0; i < 3; i++)
+            {
+                m_cameraVertices[i].x = BitConverter.ToInt16(m_decFile, sec + i * 6) / 4096f;
+                m_cameraVertices[i].y = BitConverter.ToInt16(m_decFile, sec + i * 6 + 2) / 4096f;
+                m_cameraVertices[i].z = BitConverter.ToInt16(m_decFile, sec + i * 6 + 4) / 4096f;
+            }
+            m_cameraPosition.tx = BitConverter.ToInt32(m_decFile, sec + 20);
+            m_cameraPosition.ty = BitConverter.ToInt32(m_decFile, sec + 24);
+            m_cameraPosition.tz = BitConverter.ToInt32(m_decFile, sec + 28);
+
             WriteLineLog(Environment.NewLine + m_myParams.SEPARATION);
         }
 
         #endregion
 
         #region Fonctions d'importation.
+
+        /// <summary>
+        /// Décode un mot de page de texture : page x (bits 0-3), page y (bit 4), blending (5-6), profondeur (7-8).
+        /// </summary>
+        private static StrLayer2Tile ReadTexturePage(ushort pWord)
+        {
+            StrLayer2Tile page = new StrLayer2Tile();
+            page.page_x = (byte)(pWord & 0x0F);
+            page.page_y = (byte)((pWord >> 4) & 1);
+            page.blending = (byte)((pWord >> 5) & 3);
+            page.deph = (byte)((pWord >> 7) & 3);
+            page.ZZZ = (byte)(pWord >> 9);
+            return page;
+        }
 
         public void LoadInformationsMIM(string pFile)
         {
@@ -1699,6 +1793,7 @@ namespace soldier
             offset += 2;
             m_headerImg.h = BitConverter.ToUInt16(m_mimFileDec, offset); // Nbr Row of Image (Real Image)
             m_headerImg.w *= 2;
+            m_firstTexID1 = (ushort)(m_headerImg.x / 64);
 
             if ((m_headerPal.size + m_headerImg.size + 12) < m_mimFileDec.Length)
             {
@@ -1714,6 +1809,7 @@ namespace soldier
                 offset += 2;
                 m_headerEffect.h = BitConverter.ToUInt16(m_mimFileDec, offset);
                 m_headerEffect.w *= 2;
+                m_firstTexID2 = (ushort)(m_headerEffect.x / 64);
             }
             else
             {

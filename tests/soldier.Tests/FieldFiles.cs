@@ -10,11 +10,21 @@ namespace soldier.Tests
         internal const uint PSX_BASE = 0x80100000;
 
         /// <summary>
-        /// The later sections (2 to 7), their bytes kept as they are by the library.
+        /// The later sections (2 to 7), their bytes kept as they are by the library: a walkmesh of one sector,
+        /// a tile map (two layer-1 groups: two 8-bit tiles with palette 1 on page 5, one on page 6; one 16-bit
+        /// sprite on page 5 at -16, -16), a camera, then three sections of other bytes.
         /// </summary>
         internal static byte[][] OtherSections = {
-            new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, new byte[] { 9, 10, 11, 12 }, new byte[] { 13, 14, 15, 16 },
+            Shorts(1, 0, 1, 2, 3, 0, 4, 5, 6, 0, 7, 8, 9, 0, -1, -1, -1),
+            Shorts(32, 0, 56, 0, 60, 0, 74, 0, 0, 0, 2, 0, 2, 1, 0x7FFF, 0,
+                   0, 0, 0, 1 << 6, 16, 0, 16, 1 << 6, 0, 16, 0, 1 << 6,     // layer-1 tiles
+                   5 | 1 << 7, 6 | 1 << 7,                                     // texture pages
+                   -16, -16, 8 | 16 << 8, 0, 5 | 2 << 7, 1, 0x81,              // sprite
+                   0),
+            Shorts(4096, 0, 0, 0, -4096, 0, 0, 0, 2048, 2048, 100, 0, -200, -1, 300, 0, 0, 600),
             new byte[] { 17, 18, 19, 20, 21, 22, 23, 24 }, new byte[] { 25, 26, 27, 28 }, new byte[] { 29, 30, 31, 32 } };
+
+        internal static byte[] Shorts(params int[] p_values) => p_values.SelectMany(v => BitConverter.GetBytes((short)v)).ToArray();
 
         internal static byte[] ModelInfo = { 1, 2, 3, 4, 5, 1, 7, 8 };
 
