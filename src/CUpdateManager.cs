@@ -150,8 +150,8 @@ namespace soldier
             }
 
             l_stream = new FileStream(this.m_fileIso, FileMode.Open);
-            l_stream.SetLength((m_fragmentation.Keys[m_fragmentation.Count - 1] - 1) * m_myParams.S_SIZE);
-            byte[] l_intHeader = BitConverter.GetBytes(m_fragmentation.Keys[m_fragmentation.Count - 1] - 1);
+            l_stream.SetLength(m_fragmentation.Keys[m_fragmentation.Count - 1] * m_myParams.S_SIZE);
+            byte[] l_intHeader = BitConverter.GetBytes(m_fragmentation.Keys[m_fragmentation.Count - 1]);
             l_stream.Seek(0x9368, SeekOrigin.Begin);
             l_stream.Write(l_intHeader, 0, 4);
             byte l_tmp = l_intHeader[0];
@@ -353,6 +353,18 @@ namespace soldier
             l_stream.Write(l_buff, 0, 4);
 
             l_stream.Close();
+
+            // L'arborescence en mémoire suit l'enregistrement du disque
+            foreach (StrArbo l_folder in m_arbo)
+            {
+                int l_index = l_folder.Files.FindIndex(pObj => pObj.FileRecordLocation == file.FileRecordLocation);
+                if (l_index >= 0)
+                {
+                    file.FileSector = p_secteur;
+                    file.FileSize = p_taille;
+                    l_folder.Files[l_index] = file;
+                }
+            }
         }
 
         private byte Dec2Hex(byte p_dec)
@@ -737,8 +749,8 @@ namespace soldier
                 l_search = 0;
                 do
                 {
-                    l_fileUnzip.Read(l_tmp, 0, 4);
-                    l_sect = BitConverter.ToUInt32(l_tmp, 0);
+                    l_fileUnzip.Read(m_buff, 0, 4);
+                    l_sect = BitConverter.ToUInt32(m_buff, 0);
                     l_fileUnzip.Seek(4, SeekOrigin.Current);
                     l_search += 4;
                 } while (l_sect != p_secteurInit && l_search < 4432);
@@ -802,22 +814,22 @@ namespace soldier
 
             long[] l_mapsSearchs = new long[] { 197208, 236936, 239032 };
             int l_search = 0;
+            uint l_sect = 0;
             foreach (long l_mapAddress in l_mapsSearchs)
             {
                 l_fileUnzip.Seek(l_mapAddress, SeekOrigin.Begin);
                 l_search = 0;
-                uint l_sect;
                 do
                 {
-                    l_fileUnzip.Read(l_tmp, 0, 4);
-                    l_sect = BitConverter.ToUInt32(l_tmp, 0);
+                    l_fileUnzip.Read(m_buff, 0, 4);
+                    l_sect = BitConverter.ToUInt32(m_buff, 0);
                     l_fileUnzip.Seek(4, SeekOrigin.Current);
                     l_search += 4;
                 } while (l_sect != p_secteurInit && l_search < 19260);
                 if (l_sect == p_secteurInit)
                     break;
             }
-            if (l_search >= 19260)
+            if (l_sect != p_secteurInit)
             {
                 l_fileUnzip.Close();
                 throw new FF7Exception("File not found in FIELD.BIN !");
@@ -881,8 +893,8 @@ namespace soldier
                 l_search = 0;
                 do
                 {
-                    l_fileUnzip.Read(l_tmp, 0, 4);
-                    l_sect = BitConverter.ToUInt32(l_tmp, 0);
+                    l_fileUnzip.Read(m_buff, 0, 4);
+                    l_sect = BitConverter.ToUInt32(m_buff, 0);
                     l_fileUnzip.Seek(4, SeekOrigin.Current);
                     l_search += 4;
                 } while (l_sect != p_secteurInit && l_search < 336);
