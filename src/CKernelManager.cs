@@ -162,7 +162,7 @@ namespace soldier
                 if (l_iEndOfString >= 0 && l_iEndOfString < 3)
                 {
                     l_lstCompressed.AddRange(l_lstToCompress.GetRange(0, l_iEndOfString + 1));
-                    p_lstCompressed.AddRange(l_lstCompressed);
+                    p_lstCompressed.AddRange(l_lstToCompress.GetRange(0, l_iEndOfString + 1));
                     l_messageIndex += (l_iEndOfString + 1);
                     break;
                 }
@@ -426,8 +426,10 @@ namespace soldier
             {
                 l_message = "";
                 l_messageIndex = 0;
+                int l_padding = 0;
                 do
                 {
+                    List<byte> l_bytes = new List<byte>();
                     if (m_sections[(int)p_num][BitConverter.ToUInt16(m_sections[(int)p_num], (i * 2)) + l_messageIndex] == COMPRESSION_FLAG)
                     {
                         byte l_control;
@@ -442,25 +444,26 @@ namespace soldier
                         l_dictionarySize = (4 + 2 * (l_control >> 6));
                         for (int j = 0; j < l_dictionarySize; j++)
                         {
-                            l_message += Convert.ToChar(m_sections[(int)p_num][l_dictionaryIndex + j]);
+                            l_bytes.Add(m_sections[(int)p_num][l_dictionaryIndex + j]);
                         }
                         l_messageIndex += 2;
                     }
                     else
                     {
-                        l_message += Convert.ToChar(m_sections[(int)p_num][BitConverter.ToUInt16(m_sections[(int)p_num], i * 2) + l_messageIndex]);
+                        l_bytes.Add(m_sections[(int)p_num][BitConverter.ToUInt16(m_sections[(int)p_num], i * 2) + l_messageIndex]);
                         l_messageIndex += 1;
                     }
 
-                    if (p_num == eKernelSections.BattleText
-                        && l_message[l_message.Length - 1] >= FIRST_COLOR_CODE
-                        && l_message[l_message.Length - 1] <= LAST_COLOR_CODE)
+                    // The two padding bytes after a battle-text colour code are not part of the text
+                    foreach (byte l_byte in l_bytes)
                     {
-                        while (m_sections[(int)p_num][BitConverter.ToUInt16(m_sections[(int)p_num], i * 2) + l_messageIndex] == m_myParams.END_TEXT)
+                        if (l_padding > 0 && l_byte == COLOR_PADDING)
                         {
-                            m_sections[(int)p_num][BitConverter.ToUInt16(m_sections[(int)p_num], i * 2) + l_messageIndex] = (byte)0;
-                            l_messageIndex++;
+                            l_padding--;
+                            continue;
                         }
+                        l_padding = (p_num == eKernelSections.BattleText && l_byte >= FIRST_COLOR_CODE && l_byte <= LAST_COLOR_CODE) ? 2 : 0;
+                        l_message += Convert.ToChar(l_byte);
                     }
                 } while (l_message[l_message.Length - 1] != m_myParams.END_TEXT);
 
@@ -529,7 +532,7 @@ namespace soldier
                 else
                     l_compressedMessage = l_encodedMessage;
 
-                if (l_compressedMessage.Length > 1)
+                if (l_compressedMessage.Length > 1 || l_iAddress == 0)
                     l_ms.Write(Encoding.Latin1.GetBytes(l_compressedMessage), 0, l_compressedMessage.Length);
                 else
                 {
