@@ -9,6 +9,10 @@ namespace soldier.Events
             : base(eventOpCodes.EVT_MMBLK)
         { }
 
+        protected EVT_MMBLK(eventOpCodes pOpCode)
+            : base(pOpCode)
+        { }
+
         public PartyCharacter Character
         {
             get { return (PartyCharacter)(uint)Params["Character"]; }
