@@ -297,7 +297,7 @@ namespace soldier
                 if (this.IndexOf(_evRepeatUntil.Id) > 0)
                     _previousEvt = this[this.IndexOf(_evRepeatUntil.Id) - 1];
 
-                // The test goes back to the end of the loop, before its exit
+                // The test goes back to the end of the loop body, just before the loop's exit
                 FF7EventObject _loopStart = this[this.IndexOf(_evRepeatUntil.Id) + 1];
                 this.Remove(_evRepeatUntil, false, true);
                 if (_evRepeatUntil.JumpToEnd)

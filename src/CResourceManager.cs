@@ -152,16 +152,14 @@ namespace soldier
                     else if (l_end > 0)
                     {
                         string l_tag = pText.Substring(i, l_end - i + 1);
-                        int l_hex;
-                        if (m_encodeTable.TryGetValue(l_tag, out l_code))
-                            i = l_end;
-                        else if ((l_tag.Length == 5 || l_tag.Length == 7) && l_tag[1] == 'x'
-                            && int.TryParse(l_tag.Substring(2, l_tag.Length - 3), NumberStyles.HexNumber, null, out l_hex))
+                        int l_found;
+                        if (m_encodeTable.TryGetValue(l_tag, out l_found)
+                            || ((l_tag.Length == 5 || l_tag.Length == 7) && l_tag[1] == 'x'
+                                && int.TryParse(l_tag.Substring(2, l_tag.Length - 3), NumberStyles.HexNumber, null, out l_found)))
                         {
-                            l_code = l_hex;
+                            l_code = l_found;
                             i = l_end;
                         }
-                        else l_code = -1;
                     }
                 }
                 if (l_code < 0) l_code = EncodeChar(pText[i]);

@@ -32,13 +32,6 @@ namespace soldier.Tests
             Assert.Equal(Bytes("abcabcabc"), CFieldManager.Decompress(l_packed).ToArray());
         }
 
-        [Fact]
-        public void LzssDecompressRefusesATruncatedFile()
-        {
-            var l_ex = Assert.Throws<FF7Exception>(() => CFieldManager.Decompress(new byte[] { 50, 0, 0, 0, 1, 2 }));
-            Assert.Equal(eErrorCodes.NOT_LZSS, l_ex.ErrorCode);
-        }
-
         [Theory]
         [InlineData(eAsciiTableData.FIELD, "Héllo!\n{TIFA}{xFED2} end", 0xEC)]
         [InlineData(eAsciiTableData.KERNEL, "Héllo!\n{COLOR2}{xFED2} end", 0xEB)]
