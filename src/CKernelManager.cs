@@ -223,7 +223,7 @@ namespace soldier
                     l_lstCompressed.Add(l_compressedMatch);
                     p_lstCompressed.Add(l_compressedMatch);
 
-                    if (l_lstToCompress[l_iMatchMaxLen - 1] == m_myParams.END_TEXT)
+                    if (l_messageIndex + l_iMatchMaxLen == l_lstUnCompressed.Count)
                     {
                         l_lstCompressed.Add(m_myParams.END_TEXT);
                         p_lstCompressed.Add(m_myParams.END_TEXT);

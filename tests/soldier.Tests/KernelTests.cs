@@ -26,6 +26,15 @@ namespace soldier.Tests
             return l_kernel;
         }
 
+        private static CKernelManager SaveAndReload(CKernelManager p_kernel, string p_path, out List<byte[]> p_sections)
+        {
+            p_kernel.SaveFileAs(p_path + ".new");
+            var l_reload = new CKernelManager();
+            l_reload.LoadKernel(p_path + ".new");
+            p_sections = (List<byte[]>)typeof(CKernelManager).GetField("m_sections", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(l_reload);
+            return l_reload;
+        }
+
         [Fact]
         public void SectionsAreReadAndWrittenBackWithReferences()
         {
@@ -36,13 +45,22 @@ namespace soldier.Tests
 
             l_kernel.SetSection(l_descr, eKernelSections.CommandDescr);
             l_kernel.SetSection(l_battle, eKernelSections.BattleText);
-            l_kernel.SaveFileAs(l_path + ".new");
-
-            var l_reload = new CKernelManager();
-            l_reload.LoadKernel(l_path + ".new");
-            var l_sections = (List<byte[]>)typeof(CKernelManager).GetField("m_sections", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(l_reload);
+            CKernelManager l_reload = SaveAndReload(l_kernel, l_path, out List<byte[]> l_sections);
             Assert.Contains((byte)0xF9, l_sections[(int)eKernelSections.CommandDescr]);
             Assert.Equal(l_descr, l_reload.GetSection(eKernelSections.CommandDescr));
+            Assert.Equal(l_battle, l_reload.GetSection(eKernelSections.BattleText));
+            Assert.Equal(l_battle, l_reload.GetSection(eKernelSections.BattleText));
+        }
+
+        [Fact]
+        public void BattleTextReferencesEndingInColourPaddingKeepTheRest()
+        {
+            CKernelManager l_kernel = Kernel(out string l_path);
+            var l_battle = new List<string> { "The enemy is {COLOR1}strong", "The enemy is {COLOR1}weak", "Last one", "Go{COLOR2}up", "Go{COLOR2}down" };
+
+            l_kernel.SetSection(l_battle, eKernelSections.BattleText);
+            CKernelManager l_reload = SaveAndReload(l_kernel, l_path, out List<byte[]> l_sections);
+            Assert.Contains((byte)0xF9, l_sections[(int)eKernelSections.BattleText]);
             Assert.Equal(l_battle, l_reload.GetSection(eKernelSections.BattleText));
             Assert.Equal(l_battle, l_reload.GetSection(eKernelSections.BattleText));
         }
