@@ -431,7 +431,7 @@ namespace soldier
                     ushort _jmpDist = _evFlow.CalculateJump(true);
                     if (_jmpDist > 0xffff)
                         throw new FF7Exception(String.Format("The jump is far too high for the event {0:X}", (byte)_evFlow.OpCode));
-                    break;
+                    continue;
                 }
                 else
                 {   //The event just described is for jump	optimization (trash elimination)

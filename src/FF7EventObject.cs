@@ -413,7 +413,7 @@ namespace soldier
                     switch (pSize)
                     {
                         case zlen.Z_BYTE:
-                            if ((ushort)pVar.Address < 0) return String.Format("-{0}", (UInt32)(-(ushort)pVar.Address & 0xFF));
+                            if ((sbyte)pVar.Address < 0) return String.Format("-{0}", (UInt32)(-(sbyte)pVar.Address & 0xFF));
                             break;
                         case zlen.Z_WORD:
                             if ((short)pVar.Address < 0) return String.Format("-{0}", (UInt32)(-(short)pVar.Address & 0xFFFF));

@@ -162,7 +162,7 @@ namespace soldier
                     jmp = (ushort)(jumpPos - currentPos - 2);
             }
 
-            if (Jump > 0 && !pLong && jmp > 255) 
+            if ((Jump > 0 || _jmpEndScript) && !pLong && jmp > 255)
             {
                 if (jmp > 65535)
                     throw new FF7Exception(String.Format("The jump is far too high for the event {0:X}", (byte)OpCode));

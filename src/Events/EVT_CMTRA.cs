@@ -1,7 +1,7 @@
 /*
  * Maps a materia-combining command that takes a materia type, three AP values and a destination as
  * variables. Bytes 1 to 3 hold five banks, packed two per byte in bytes 1 and 2, and one-byte
- * addresses follow from byte 3. Each property wraps one bank-and-address pair in Params.
+ * addresses follow from byte 4. Each property wraps one bank-and-address pair in Params.
  * DecodeData fills Params from Data, and EncodeData builds a new array from the properties.
  */
 using System.Collections.Generic;
@@ -102,12 +102,12 @@ namespace soldier.Events
             this.Params.Add("BankA2", this.Data[2] >> 4);
             this.Params.Add("BankA3", this.Data[2] & 15);
             this.Params.Add("BankD", this.Data[3]);
-            // The addresses are read one byte each from offsets 3 to 7.
-            this.Params.Add("ValueT", DecodeOper(this.Data, 3, zlen.Z_BYTE));
-            this.Params.Add("ValueA1", DecodeOper(this.Data, 4, zlen.Z_BYTE));
-            this.Params.Add("ValueA2", DecodeOper(this.Data, 5, zlen.Z_BYTE));
-            this.Params.Add("ValueA3", DecodeOper(this.Data, 6, zlen.Z_BYTE));
-            this.Params.Add("ValueD", DecodeOper(this.Data, 7, zlen.Z_BYTE));
+            // The addresses are read one byte each from offsets 4 to 8.
+            this.Params.Add("ValueT", DecodeOper(this.Data, 4, zlen.Z_BYTE));
+            this.Params.Add("ValueA1", DecodeOper(this.Data, 5, zlen.Z_BYTE));
+            this.Params.Add("ValueA2", DecodeOper(this.Data, 6, zlen.Z_BYTE));
+            this.Params.Add("ValueA3", DecodeOper(this.Data, 7, zlen.Z_BYTE));
+            this.Params.Add("ValueD", DecodeOper(this.Data, 8, zlen.Z_BYTE));
         }
 
         internal override void EncodeData()
@@ -121,12 +121,15 @@ namespace soldier.Events
             // 15.
             data.Add((byte)(((byte)this.MateriaType.Bank << 4) + (byte)this.AP1.Bank));
             data.Add((byte)(((byte)this.AP2.Bank << 4) + (byte)this.AP3.Bank));
-            // Addresses follow type first, then AP1 to AP3, at the offsets DecodeData reads them
-            // from.
+            data.Add((byte)this.Destination.Bank);
+            // Addresses follow type first, then AP1 to AP3 and the destination, at the offsets
+            // DecodeData reads them from; the last byte is left at 0.
             data.AddRange(EncodeOper(this.MateriaType.Address, zlen.Z_BYTE));
             data.AddRange(EncodeOper(this.AP1.Address, zlen.Z_BYTE));
             data.AddRange(EncodeOper(this.AP2.Address, zlen.Z_BYTE));
             data.AddRange(EncodeOper(this.AP3.Address, zlen.Z_BYTE));
+            data.AddRange(EncodeOper(this.Destination.Address, zlen.Z_BYTE));
+            data.Add(0);
             this.Data = data.ToArray();
         }
     }

@@ -47,7 +47,7 @@ namespace soldier.Events
             lstByte.Add((byte)OpCode);
 
             lstByte.Add((byte)(((byte)X.Bank << 4) + (byte)Y.Bank));
-            lstByte.Add((byte)Speed.Bank);
+            lstByte.Add((byte)((byte)Speed.Bank << 4));
 
             lstByte.AddRange(EncodeOper(X.Address, zlen.Z_WORD, true));
             lstByte.AddRange(EncodeOper(Y.Address, zlen.Z_WORD, true));

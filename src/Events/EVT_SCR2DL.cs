@@ -72,10 +72,11 @@ namespace soldier.Events
             var l = new List<byte>();
 
             l.Add((byte)OpCode);
-            // Packs the X bank into the high nibble and the Y bank into the low nibble, matching
-            // the split done in DecodeData; this holds only while each bank is below 16.
+            // Packs the X bank into the high nibble and the Y bank into the low nibble, and the speed
+            // bank into the next byte's high nibble, matching the split done in DecodeData; this
+            // holds only while each bank is below 16.
             l.Add((byte)(((byte)(int)X.Bank << 4) + (int)Y.Bank));
-            l.Add((byte)(int)Speed.Bank);
+            l.Add((byte)((int)Speed.Bank << 4));
             l.AddRange(EncodeOper(X.Address, zlen.Z_WORD, true));
             l.AddRange(EncodeOper(Y.Address, zlen.Z_WORD, true));
             l.AddRange(EncodeOper(Speed.Address, zlen.Z_WORD, true));

@@ -23,8 +23,8 @@ namespace soldier.Events
 
         public bool CanBeClosed
         {
-            get { return (Params["Permanency"] == 1); }
-            set { Params["Permanency"] = value ? 1 : 0; }
+            get { return (Params["Permanency"] == 0); }
+            set { Params["Permanency"] = value ? 0 : 1; }
         }
 
         internal override void DecodeData()

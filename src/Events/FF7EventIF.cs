@@ -152,7 +152,7 @@ namespace soldier.Events
             }
             if (lLastJump.OpCode == eventOpCodes.EVT_JMPFL)
             {
-                ulong lLastId = (ulong)lPrevJump.Id;
+                ulong lLastId = (ulong)(lPrevJump?.Id ?? 0);
                 ulong lLoopId = (ulong)((FF7EventObjectFlow)lLastJump).Jump;
             }
         }
@@ -235,7 +235,7 @@ namespace soldier.Events
                 case eventFlowTypes.ELSE_IF:
                     EVT_JMPF lFJmpElse = new EVT_JMPF();
                     lFJmpElse.Jump = Jump;
-                    if (lLastJump.EventType == eventFlowTypes.ELSE)
+                    if (lLastJump != null && lLastJump.EventType == eventFlowTypes.ELSE)
                     {
                         lFJmpElse.Jump = ((FF7EventObjectFlow)lLastJump).Jump;
                         lFJmpElse.JumpToEnd = ((FF7EventObjectFlow)lLastJump).JumpToEnd;

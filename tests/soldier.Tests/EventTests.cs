@@ -34,12 +34,40 @@ namespace soldier.Tests
         [InlineData(new byte[] { 0x79, 0x20, 0x10, 0x04, 0x01 })]
         [InlineData(new byte[] { 0x7C, 0x01, 0x22 })]
         [InlineData(new byte[] { 0xCF, 0x03 })]
-        public void NewEventsDecodeAndEncodeBack(byte[] p_bytes)
+        [InlineData(new byte[] { 0x66, 0x12, 0x30, 1, 0, 2, 0, 3, 0 })]   // speed bank in the high nibble
+        [InlineData(new byte[] { 0x68, 0x12, 0x30, 1, 0, 2, 0, 3, 0 })]
+        public void EventsDecodeAndEncodeBack(byte[] p_bytes)
         {
             CEventList l_list = Decode(p_bytes);
             l_list[0].Data = null;
             l_list.EncodeData();
             Assert.Equal(p_bytes, l_list[0].Data);
+        }
+
+        [Fact]
+        public void AMateriaCombineKeepsItsDestination()
+        {
+            byte[] l_bytes = { 0x5D, 0x12, 0x34, 0x05, 10, 11, 12, 13, 14, 0 };
+            var l_list = new CEventList();
+            l_list.Add(new soldier.Events.EVT_CMTRA { Data = (byte[])l_bytes.Clone() });
+            l_list.DecodeData();
+            l_list.EncodeData();
+            Assert.Equal(l_bytes, l_list[0].Data);
+        }
+
+        [Fact]
+        public void APermanentWindowCannotBeClosed()
+        {
+            var l_mode = (soldier.Events.EVT_WMODE)Decode(new byte[] { 0x52, 0, 0, 1 })[0];
+            Assert.False(l_mode.CanBeClosed);
+            l_mode.CanBeClosed = true;
+            Assert.Equal(0, l_mode.Params["Permanency"]);
+        }
+
+        [Fact]
+        public void ASignedByteShowsItsSign()
+        {
+            Assert.Equal("-5", FF7EventObject.DecodeParamValue(new StrVariables(eventBanks.FIELD, 251), zlen.Z_BYTE, true));
         }
 
         [Theory]

@@ -95,9 +95,26 @@ namespace soldier.Tests
         }
 
         [Fact]
-        public void AnIfBodyPast255BytesBecomesTheLongIf()
+        public void AnAndConditionIsEncodedAsTwoIfs()
         {
-            var l_body = new List<byte> { 0x14, 0x10, 3, 2, 0, 4, 0x40, 0, 1, 0x00, 0xFF };
+            CEventList l_script = Load(FieldFiles.Build(TEXTS, new byte[0][], Scripts(FLOW)), true, out _).Entities[0].Scripts[0];
+            var l_if = (EVTFLOW_IF)l_script[2];
+            l_if.Condition.link = eventExpressionLink.AND;
+            l_if.Condition.exprs.Add(new FlowExpression(new StrVariables(eventBanks.GBYTE1, 5), new StrVariables(eventBanks.FIELD, 7), eventConditions.EQUAL));
+
+            l_script.EncodeFlow();
+
+            var l_expected = new List<byte>(FLOW);
+            l_expected.InsertRange(13, new byte[] { 0x14, 0x10, 5, 7, 0, 10 });
+            Assert.Equal(l_expected.Take(28), l_script.SelectMany(e => e.Data).Take(28));
+        }
+
+        [Theory]
+        [InlineData(4)]     // to the RET
+        [InlineData(6)]     // to the end of the script
+        public void AnIfBodyPast255BytesBecomesTheLongIf(byte p_jump)
+        {
+            var l_body = new List<byte> { 0x14, 0x10, 3, 2, 0, p_jump, 0x40, 0, 1, 0x00, 0xFF };
             CFieldManager l_field = Load(FieldFiles.Build(TEXTS, new byte[0][], Scripts(l_body.ToArray())), false, out string l_path);
             CEventList l_list = l_field.Entities[0].Scripts[0];
             for (int i = 0; i < 90; i++)
@@ -114,7 +131,9 @@ namespace soldier.Tests
             l_reload.LoadFromFile(l_path, false);
             CEventList l_script = l_reload.Entities[0].Scripts[0];
             Assert.Equal(eventOpCodes.EVT_IFUBL, l_script[0].OpCode);
-            Assert.Equal(l_script[92].Id, ((FF7EventObjectFlow)l_script[0]).Jump);
+            var l_if = (FF7EventObjectFlow)l_script[0];
+            Assert.Equal(p_jump == 6, l_if.JumpToEnd);
+            Assert.Equal(p_jump == 6 ? 0 : l_script[92].Id, l_if.Jump);
         }
 
         [Fact]
