@@ -466,8 +466,8 @@ namespace soldier
                         switch (pWhat)
                         {
                             case eLoadValues.EVERYTHING:
-                                ue.UpdateFile(m_datFile, this.SaveInformationsDAT());
-                                ue.UpdateFile(m_bsxFile, this.SaveInformationsBSX());
+                                m_isMovedInIso = ue.UpdateFile(m_datFile, this.SaveInformationsDAT());
+                                m_isMovedInIso |= ue.UpdateFile(m_bsxFile, this.SaveInformationsBSX());
                                 break;
                             case eLoadValues.SCRIPT_AND_EVENTS:
                                 m_isMovedInIso = ue.UpdateFile(m_datFile, this.SaveInformationsDAT());

@@ -73,6 +73,7 @@ namespace soldier
             m_bones = p_model.m_bones == null ? null : new List<StrModelBone>(p_model.m_bones);
             m_parts = p_model.m_parts == null ? null : new List<StrModelPart>(p_model.m_parts);
             m_anims = p_model.m_anims == null ? null : new List<StrModelAnimation>(p_model.m_anims);
+            ModelsInfos = p_ini.ModelsInfos;
         }
 
         public CFieldModel(StrModelInfos p_infos)

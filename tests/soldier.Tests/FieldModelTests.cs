@@ -103,5 +103,17 @@ namespace soldier.Tests
             Assert.Null(l_copy.Bones);
             Assert.Null(l_copy.Parts);
         }
+
+        [Fact]
+        public void AMergedModelKeepsTheInitialInfos()
+        {
+            CFieldModel l_loaded = Load(Write(false)).Models[0];
+            var l_ini = new CFieldModel(new StrModelInfos { num_anims = 9, unk = new byte[2] });
+
+            var l_merged = new CFieldModel(l_ini, l_loaded);
+
+            Assert.Equal(9, l_merged.ModelsInfos.num_anims);
+            Assert.Equal(l_loaded.Bones, l_merged.Bones);
+        }
     }
 }

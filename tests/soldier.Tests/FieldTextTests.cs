@@ -9,7 +9,7 @@ namespace soldier.Tests
         private static readonly string[] TEXTS = { "Hello {CLOUD}\nbye", "Yes", "End" };
 
         private static List<byte[]> Akao(bool p_with) =>
-            p_with ? new List<byte[]> { new byte[] { 0x41, 0x4B, 0x41, 0x4F, 1, 2, 3, 4 } } : new List<byte[]>();
+            p_with ? new List<byte[]> { new byte[] { 0x41, 0x4B, 0x41, 0x4F, 1, 2, 3, 4 }, new byte[] { 0x41, 0x4B, 0x41, 0x4F, 5, 6, 7, 8 } } : new List<byte[]>();
 
         [Fact]
         public void LoadGivesEntitiesEventsAndTexts()
