@@ -180,15 +180,16 @@ namespace soldier
         {
             m_windowFile = new FileInfo(p_file);
 
+            // Both flags are cleared before the file is looked for so that, if it is missing or
+            // LoadSections throws, no save method accepts the earlier or half-loaded state.
+            m_isExtractedFromFile = false;
+            m_isExtractedFromIso = false;
+
             if (!m_windowFile.Exists)
             {
                 throw (new FF7Exception("Window.bin file not found!"));
             }
 
-            // Both flags are cleared before parsing so that, if LoadSections throws, no save
-            // method accepts the half-loaded state.
-            m_isExtractedFromFile = false;
-            m_isExtractedFromIso = false;
             LoadSections(File.ReadAllBytes(p_file));
             m_isExtractedFromFile = true;
                         

@@ -31,7 +31,7 @@ namespace soldier
         {
             get
             {
-                var regex = new Regex(".* dans .*.cs:ligne ([0-9]+)\\r\\n");
+                var regex = new Regex(".* (?:dans|in) .*.cs:(?:ligne|line) ([0-9]+)");
 
                 Match result = regex.Match(StackTrace);
 

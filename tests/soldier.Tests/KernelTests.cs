@@ -95,6 +95,10 @@ namespace soldier.Tests
             l_reload.Load(l_path);
             Assert.Equal(0xAB, l_reload.GetFont().picData[2]);
             Assert.Equal(3, l_reload.Sections.Count);
+            // a failed load leaves nothing to save, and creates no file
+            Assert.Throws<FF7Exception>(() => l_reload.Load(l_path + ".missing"));
+            Assert.Throws<FF7Exception>(() => l_reload.SaveFile());
+            Assert.False(File.Exists(l_path + ".missing"));
         }
 
         [Theory]
