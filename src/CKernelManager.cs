@@ -334,10 +334,10 @@ namespace soldier
         public void LoadKernel(string p_file)
         {
             m_kernelFile = new FileInfo(p_file);
-            if (!m_kernelFile.Exists)
-                throw new FF7Exception("Kernel file not found!");
             m_isExtractedFromFile = false;
             m_isExtractedFromIso = false;
+            if (!m_kernelFile.Exists)
+                throw new FF7Exception("Kernel file not found!");
             LoadSections(File.ReadAllBytes(p_file));
             m_isExtractedFromFile = true;
         }

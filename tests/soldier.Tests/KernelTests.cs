@@ -70,6 +70,11 @@ namespace soldier.Tests
         {
             Assert.Throws<FF7Exception>(() => new CKernelManager().GetSection(eKernelSections.ItemName));
             CKernelManager l_kernel = Kernel(out string l_path);
+            // a failed load leaves nothing to save, and creates no file
+            Assert.Throws<FF7Exception>(() => l_kernel.LoadKernel(l_path + ".missing"));
+            Assert.Throws<FF7Exception>(() => l_kernel.SaveFile());
+            Assert.False(File.Exists(l_path + ".missing"));
+            l_kernel.LoadKernel(l_path);
             var l_random = new Random(5);
             l_kernel.SetSection(Enumerable.Range(0, 300).Select(i => new string(Enumerable.Range(0, 90).Select(c => (char)('a' + l_random.Next(26))).ToArray())).ToList(), eKernelSections.ItemDescr);
 
