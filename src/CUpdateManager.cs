@@ -41,7 +41,7 @@ namespace soldier
 
 
             this.m_fileIso = p_fileIso;
-            this.m_fileFrag = l_file.FullName.Substring(0, l_file.FullName.IndexOf(l_file.Extension)) + ".frg";
+            this.m_fileFrag = Path.ChangeExtension(l_file.FullName, ".frg");
 
             this.InitializeFAT();
         }

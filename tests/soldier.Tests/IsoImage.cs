@@ -5,7 +5,8 @@ namespace soldier.Tests
     /// <summary>
     /// Builds a small raw CD image (2352-byte sectors): a path table at 18, the root and FIELD folders,
     /// a boot file at sector 24 whose tables name FIELD.BIN and CNFGMENU.MNU, FIELD.BIN (its table names
-    /// the .DAT and .BSX), YAMADA.BIN (naming KERNEL.BIN and WINDOW.BIN), the files, a few free sectors
+    /// the .DAT and .BSX), YAMADA.BIN (naming KERNEL.BIN, WINDOW.BIN and BATTLE.X), BATTLE.X and WORLD.BIN
+    /// (the boot file names it; each names one file, TEST.LZS and TEST.BSZ), the files, a few free sectors
     /// and one spare data sector at the end.
     /// </summary>
     internal class IsoImage
@@ -24,8 +25,14 @@ namespace soldier.Tests
         /// <summary>FIELD.BIN unpacked: the .DAT and .BSX (sector, size) pairs at 197208.</summary>
         internal static byte[] FieldBinTable(int p_datSector, int p_datSize, int p_bsxSector, int p_bsxSize)
         {
-            var l_table = new byte[197208 + 64];
-            new[] { p_datSector, p_datSize, p_bsxSector, p_bsxSize, 7, 7 }.SelectMany(BitConverter.GetBytes).ToArray().CopyTo(l_table, 197208);
+            return Table(197208, p_datSector, p_datSize, p_bsxSector, p_bsxSize, 7, 7);
+        }
+
+        /// <summary>An archive unpacked: the (sector, size) pairs at p_position.</summary>
+        internal static byte[] Table(int p_position, params int[] p_pairs)
+        {
+            var l_table = new byte[p_position + 64];
+            Pairs(p_pairs).CopyTo(l_table, p_position);
             return l_table;
         }
 
@@ -47,11 +54,15 @@ namespace soldier.Tests
             Files["CNFGMENU.MNU"] = p_menu;
             Files["YAMADA.BIN"] = new byte[64];
             Files["FIELD.BIN"] = FieldBin(FieldBinTable(0, 0, 0, 0));
+            Files["BATTLE.X"] = FieldBin(Table(294224, 0, 0));
+            Files["WORLD.BIN"] = FieldBin(Table(158244, 0, 0));
+            Files["TEST.LZS"] = new byte[] { 1, 2, 3 };
+            Files["TEST.BSZ"] = new byte[] { 4, 5, 6 };
             Files[BOOT] = new byte[0x39700];
 
             // Sectors: boot file at 24, then every file in turn
             int l_next = 24;
-            foreach (string l_name in new[] { BOOT, "FIELD.BIN", "YAMADA.BIN", "KERNEL.BIN", "WINDOW.BIN", "CNFGMENU.MNU", "TEST.DAT", "TEST.BSX" })
+            foreach (string l_name in new[] { BOOT, "FIELD.BIN", "YAMADA.BIN", "KERNEL.BIN", "WINDOW.BIN", "CNFGMENU.MNU", "TEST.DAT", "TEST.BSX", "BATTLE.X", "WORLD.BIN", "TEST.LZS", "TEST.BSZ" })
             {
                 Sectors[l_name] = l_next;
                 l_next += Count(Files[l_name].Length);
@@ -60,8 +71,10 @@ namespace soldier.Tests
 
             // The tables that name the files
             Files["FIELD.BIN"] = FieldBin(FieldBinTable(Sectors["TEST.DAT"], p_dat.Length, Sectors["TEST.BSX"], p_bsx.Length));
-            Files["YAMADA.BIN"] = Pairs(Sectors["KERNEL.BIN"], p_kernel.Length, Sectors["WINDOW.BIN"], p_window.Length, 1, 1, 0, 0);
-            Pairs(Sectors["FIELD.BIN"], Files["FIELD.BIN"].Length, 0x414D4159, 0).CopyTo(Files[BOOT], 0x393F8);
+            Files["BATTLE.X"] = FieldBin(Table(294224, Sectors["TEST.LZS"], 3));
+            Files["WORLD.BIN"] = FieldBin(Table(158244, Sectors["TEST.BSZ"], 3));
+            Files["YAMADA.BIN"] = Pairs(Sectors["KERNEL.BIN"], p_kernel.Length, Sectors["WINDOW.BIN"], p_window.Length, Sectors["BATTLE.X"], Files["BATTLE.X"].Length, 1, 1, 0, 0);
+            Pairs(Sectors["FIELD.BIN"], Files["FIELD.BIN"].Length, Sectors["WORLD.BIN"], Files["WORLD.BIN"].Length, 0x414D4159, 0).CopyTo(Files[BOOT], 0x393F8);
             Pairs(Sectors["CNFGMENU.MNU"], Count(p_menu.Length) * DATA, 0, 0).CopyTo(Files[BOOT], 0x39664);
         }
 
@@ -78,7 +91,7 @@ namespace soldier.Tests
             Put(l_image, 16, new byte[80].Concat(Pairs(l_total)).Concat(BitConverter.GetBytes(l_total).Reverse()).ToArray());
             Put(l_image, 18, new byte[] { 1, 0 }.Concat(Pairs(19)).Concat(new byte[] { 1, 0, 0, 0 })
                 .Concat(new byte[] { 5, 0 }).Concat(Pairs(20)).Concat(new byte[] { 1, 0 }).Concat(Encoding.ASCII.GetBytes("FIELD")).Concat(new byte[2]).ToArray());
-            Put(l_image, 19, Records(BOOT, "FIELD.BIN", "YAMADA.BIN", "KERNEL.BIN", "WINDOW.BIN", "CNFGMENU.MNU"));
+            Put(l_image, 19, Records(BOOT, "FIELD.BIN", "YAMADA.BIN", "KERNEL.BIN", "WINDOW.BIN", "CNFGMENU.MNU", "BATTLE.X", "WORLD.BIN", "TEST.LZS", "TEST.BSZ"));
             Put(l_image, 20, Records("TEST.DAT", "TEST.BSX"));
 
             string l_path = Path.Combine(Path.GetTempPath(), "soldier-" + Guid.NewGuid().ToString("N"), "DISC.IMG");

@@ -126,6 +126,21 @@ namespace soldier.Tests
             Assert.Equal(LongText(6000), new CFieldManager().GetMessagesFromDat(ExtractDat(l_image))[0]);
         }
 
+        [Theory]
+        [InlineData("TEST.LZS", "BATTLE.X", 294224)]
+        [InlineData("TEST.BSZ", "WORLD.BIN", 158244)]
+        public void AMovedFileUpdatesItsArchiveTableAndNothingElse(string p_name, string p_archive, int p_table)
+        {
+            Image(out string l_image);
+            byte[] l_before = Unpacked(l_image, p_archive);
+
+            Assert.True(new CUpdateManager(l_image).UpdateFile(p_name, new byte[2 * IsoImage.DATA]));
+
+            (uint l_sector, uint l_size) = Record(l_image, p_name);
+            IsoImage.Pairs((int)l_sector, (int)l_size).CopyTo(l_before, p_table);
+            Assert.Equal(l_before, Unpacked(l_image, p_archive));
+        }
+
         [Fact]
         public void KernelWindowAndMenuAreSavedIntoTheImage()
         {
