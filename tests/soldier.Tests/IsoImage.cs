@@ -22,13 +22,7 @@ namespace soldier.Tests
 
         internal static int Count(int p_size) => Math.Max(1, (p_size + DATA - 1) / DATA);
 
-        /// <summary>FIELD.BIN unpacked: the .DAT and .BSX (sector, size) pairs at 197208.</summary>
-        internal static byte[] FieldBinTable(int p_datSector, int p_datSize, int p_bsxSector, int p_bsxSize)
-        {
-            return Table(197208, p_datSector, p_datSize, p_bsxSector, p_bsxSize, 7, 7);
-        }
-
-        /// <summary>An archive unpacked: the (sector, size) pairs at p_position.</summary>
+        /// <summary>An archive unpacked: the (sector, size) pairs at p_position (FIELD.BIN: the .DAT and .BSX at 197208).</summary>
         internal static byte[] Table(int p_position, params int[] p_pairs)
         {
             var l_table = new byte[p_position + 64];
@@ -36,7 +30,7 @@ namespace soldier.Tests
             return l_table;
         }
 
-        internal static byte[] FieldBin(byte[] p_table)
+        internal static byte[] Archive(byte[] p_table)
         {
             var l_bin = new List<byte>(BitConverter.GetBytes(p_table.Length)) { 0, 0, 0, 0 };
             l_bin.AddRange(PackedFiles.Gzip(p_table));
@@ -53,9 +47,9 @@ namespace soldier.Tests
             Files["WINDOW.BIN"] = p_window;
             Files["CNFGMENU.MNU"] = p_menu;
             Files["YAMADA.BIN"] = new byte[64];
-            Files["FIELD.BIN"] = FieldBin(FieldBinTable(0, 0, 0, 0));
-            Files["BATTLE.X"] = FieldBin(Table(294224, 0, 0));
-            Files["WORLD.BIN"] = FieldBin(Table(158244, 0, 0));
+            Files["FIELD.BIN"] = Archive(Table(197208, 0, 0, 0, 0, 7, 7));
+            Files["BATTLE.X"] = Archive(Table(294224, 0, 0));
+            Files["WORLD.BIN"] = Archive(Table(158244, 0, 0));
             Files["TEST.LZS"] = new byte[] { 1, 2, 3 };
             Files["TEST.BSZ"] = new byte[] { 4, 5, 6 };
             Files[BOOT] = new byte[0x39700];
@@ -70,9 +64,9 @@ namespace soldier.Tests
             FreeStart = l_next;
 
             // The tables that name the files
-            Files["FIELD.BIN"] = FieldBin(FieldBinTable(Sectors["TEST.DAT"], p_dat.Length, Sectors["TEST.BSX"], p_bsx.Length));
-            Files["BATTLE.X"] = FieldBin(Table(294224, Sectors["TEST.LZS"], 3));
-            Files["WORLD.BIN"] = FieldBin(Table(158244, Sectors["TEST.BSZ"], 3));
+            Files["FIELD.BIN"] = Archive(Table(197208, Sectors["TEST.DAT"], p_dat.Length, Sectors["TEST.BSX"], p_bsx.Length, 7, 7));
+            Files["BATTLE.X"] = Archive(Table(294224, Sectors["TEST.LZS"], 3));
+            Files["WORLD.BIN"] = Archive(Table(158244, Sectors["TEST.BSZ"], 3));
             Files["YAMADA.BIN"] = Pairs(Sectors["KERNEL.BIN"], p_kernel.Length, Sectors["WINDOW.BIN"], p_window.Length, Sectors["BATTLE.X"], Files["BATTLE.X"].Length, 1, 1, 0, 0);
             Pairs(Sectors["FIELD.BIN"], Files["FIELD.BIN"].Length, Sectors["WORLD.BIN"], Files["WORLD.BIN"].Length, 0x414D4159, 0).CopyTo(Files[BOOT], 0x393F8);
             Pairs(Sectors["CNFGMENU.MNU"], Count(p_menu.Length) * DATA, 0, 0).CopyTo(Files[BOOT], 0x39664);
