@@ -152,9 +152,8 @@ namespace soldier.Events {
         /// list and is the target of jumps aimed at the list's end.
         /// </summary>
         CEventList EncodeFlowCondition(FlowCondition pRoot) {
-            FF7EventObject tmp_atnxt = CurrentScript[CurrentScript.IndexOf(Id) + 1];
             m_result = new CEventList();
-            m_result.Add(tmp_atnxt);
+            m_result.Add(CurrentScript[CurrentScript.IndexOf(Id) + 1]);
             return EncodeFlowCondition(pRoot, null);
         }
         /// <summary>
@@ -279,7 +278,7 @@ namespace soldier.Events {
         }
 
         public PartyMember Member {
-            get { return (PartyMember)(UInt32)Params["Party"]; }
+            get { return (PartyMember)Params["Party"]; }
             set { Params["Party"] = (UInt32)value; }
         }
         /// <summary>

@@ -8,7 +8,7 @@ namespace soldier.Events
 
         public StrVariables Speed
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankS"], (long)Params["ValueS"]); }
+            get { return new StrVariables((eventBanks)Params["BankS"], Params["ValueS"]); }
             set { Params["BankS"] = (long)value.Bank; Params["ValueS"] = value.Address; }
         }
 
@@ -23,7 +23,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var data = new List<byte>();
             data.Add((byte)OpCode);
 

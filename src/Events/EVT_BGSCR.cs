@@ -16,13 +16,13 @@ namespace soldier.Events
 
         public StrVariables SpeedX
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankX"], (long)Params["ValueX"]); }
+            get { return new StrVariables((eventBanks)Params["BankX"], Params["ValueX"]); }
             set { Params["BankX"] = (long)value.Bank; Params["ValueX"] = value.Address; }
         }
 
         public StrVariables SpeedY
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankY"], (long)Params["ValueY"]); }
+            get { return new StrVariables((eventBanks)Params["BankY"], Params["ValueY"]); }
             set { Params["BankY"] = (long)value.Bank; Params["ValueY"] = value.Address; }
         }
 
@@ -42,7 +42,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var lstByte = new List<byte>();
             lstByte.Add((byte)OpCode);
 

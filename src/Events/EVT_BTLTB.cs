@@ -17,7 +17,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             Data[0] = (byte)OpCode;
             Data[1] = (byte)Params["Table"];
         }

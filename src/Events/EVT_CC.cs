@@ -31,7 +31,7 @@ namespace soldier.Events
 
     internal override void EncodeData()
     {
-      Data = new byte[(int)Size];
+      Data = new byte[Size];
       Data[0] = (byte)OpCode;
       // Read back through EntityId, so Params must already hold "Entity".
       Data[1] = EntityId;

@@ -52,7 +52,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var l = new List<byte>();
 
             l.Add((byte)OpCode);

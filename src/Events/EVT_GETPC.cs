@@ -14,7 +14,7 @@ namespace soldier.Events
 
         public StrVariables Destination
         {
-            get { return new StrVariables((eventBanks)(long)Params["Bank"], (long)Params["Value"]); }
+            get { return new StrVariables((eventBanks)Params["Bank"], Params["Value"]); }
             set { Params["Bank"] = (long)value.Bank; Params["Value"] = value.Address; }
         }
 
@@ -30,7 +30,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var data = new List<byte>();
             data.Add((byte)OpCode);
 

@@ -42,7 +42,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             List<byte> data = new List<byte>();
             data.Add((byte)OpCode);
             data.Add((byte)(((byte)FirstCharacter.Bank << 4) + (byte)SecondCharacter.Bank));

@@ -20,7 +20,7 @@ namespace soldier.Events
             {
                 // Only Corner passes eValueType.WindowCorner, so its value is treated differently
                 // from the three colour channels.
-                return new StrVariables((eventBanks)(int)Params["BankCorner"], Params["ValueCorner"], eValueType.WindowCorner);
+                return new StrVariables((eventBanks)Params["BankCorner"], Params["ValueCorner"], eValueType.WindowCorner);
             }
             set
             {
@@ -32,7 +32,7 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)(int)Params["BankRed"], Params["ValueRed"]);
+                return new StrVariables((eventBanks)Params["BankRed"], Params["ValueRed"]);
             }
             set
             {
@@ -44,7 +44,7 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)(int)Params["BankGreen"], Params["ValueGreen"]);
+                return new StrVariables((eventBanks)Params["BankGreen"], Params["ValueGreen"]);
             }
             set
             {
@@ -56,7 +56,7 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)(int)Params["BankBlue"], Params["ValueBlue"]);
+                return new StrVariables((eventBanks)Params["BankBlue"], Params["ValueBlue"]);
             }
             set
             {
@@ -85,7 +85,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var l = new List<byte>();
 
             l.Add((byte)OpCode);

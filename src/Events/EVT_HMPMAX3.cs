@@ -15,7 +15,7 @@ namespace soldier.Events
         }
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             Data[0] = (byte)OpCode;
         }
     }

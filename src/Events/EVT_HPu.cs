@@ -51,14 +51,13 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var l = new List<byte>();
 
             l.Add((byte)OpCode);
             l.Add((byte)Amount.Bank);
             l.Add((byte)Member);
-            long V = Amount.Address;
-            l.AddRange(EncodeOper(V, zlen.Z_WORD, false));
+            l.AddRange(EncodeOper(Amount.Address, zlen.Z_WORD, false));
 
             Data = l.ToArray();
         }

@@ -14,7 +14,7 @@ namespace soldier.Events
 
         public bool Crossing
         {
-            get { return (long)Params["Switch"] == 0; }
+            get { return Params["Switch"] == 0; }
             set { Params["Switch"] = (value ? 0 : 1); }
         }
 
@@ -29,7 +29,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             Data[0] = (byte)OpCode;
 
             Data[1] = (byte)(Triangle & 0xFF);

@@ -51,8 +51,7 @@ namespace soldier.Events
 
         internal override void EncodeFlow() 
         {
-            eventFlowTypes tmpFlow = EventType;
-            switch (tmpFlow)
+            switch (EventType)
             {
                 case eventFlowTypes.JMP:
                 case eventFlowTypes.NONE:

@@ -30,7 +30,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
 
             // For an opcode of 0x1234 the header becomes 0x12, Size, 0x34.
             Data[0] = (byte)((int)OpCode >> 8);

@@ -19,7 +19,7 @@ namespace soldier.Events
     {
       get
       {
-        return new StrVariables((eventBanks)(int)Params["SrcBank"], Params["SrcValue"]);
+        return new StrVariables((eventBanks)Params["SrcBank"], Params["SrcValue"]);
       }
 
       set
@@ -33,7 +33,7 @@ namespace soldier.Events
     {
       get
       {
-        return new StrVariables((eventBanks)(int)Params["DstBank"], Params["DstValue"]);
+        return new StrVariables((eventBanks)Params["DstBank"], Params["DstValue"]);
       }
 
       set
@@ -56,7 +56,7 @@ namespace soldier.Events
 
     internal override void EncodeData()
     {
-      Data = new byte[(int)Size];
+      Data = new byte[Size];
       List<Byte> bytes = new List<byte>();
 
       bytes.Add((byte)OpCode);

@@ -102,7 +102,7 @@ namespace soldier.Events
     {
       // A fresh zeroed buffer of Size bytes; every key set by DecodeData or the setters must be
       // present, and only the low 16 bits of each value are written.
-      Data = new byte[(int)Size];
+      Data = new byte[Size];
       Data[0] = (byte)OpCode;
       // Low byte first, then high byte, mirroring DecodeData so a decode followed by an encode
       // reproduces bytes 1 to 12.

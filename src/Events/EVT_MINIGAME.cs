@@ -85,7 +85,7 @@ namespace soldier.Events
         {
             get
             {
-                return (Minigames)(uint)Params["GameID"];
+                return (Minigames)Params["GameID"];
             }
             set
             {

@@ -15,7 +15,7 @@ namespace soldier.Events
 
         public PartyCharacter Character
         {
-            get { return (PartyCharacter)(uint)Params["Character"]; }
+            get { return (PartyCharacter)Params["Character"]; }
             set { Params["Character"] = (uint)value; }
         }
 
@@ -27,7 +27,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             Data[0] = (byte)OpCode;
             Data[1] = (byte)(uint)Character;
         }

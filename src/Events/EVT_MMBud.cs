@@ -15,7 +15,7 @@ namespace soldier.Events
         {
             get
             {
-                return (PartyCharacter)(uint)Params["Character"];
+                return (PartyCharacter)Params["Character"];
             }
             set
             {

@@ -36,7 +36,7 @@ namespace soldier.Events
             }
             set
             {
-                this.Params["PartyMember"] = (long)(uint)value;
+                this.Params["PartyMember"] = (long)value;
             }
         }
         internal override void DecodeData()

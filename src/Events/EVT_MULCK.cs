@@ -6,7 +6,7 @@ namespace soldier.Events
 
         public bool Switch
         {
-            get { return (long)Params["Switch"] == 1; }
+            get { return Params["Switch"] == 1; }
             set { Params["Switch"] = (value ? 1 : 0); }
         }
 
@@ -20,7 +20,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             Data[0] = (byte)OpCode;
 
             Data[1] = (byte)Params["Switch"];

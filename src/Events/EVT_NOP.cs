@@ -14,7 +14,7 @@ namespace soldier.Events
         }
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             // Every byte after index 0 stays zero.
             Data[0] = (byte)OpCode;
         }

@@ -34,7 +34,7 @@ namespace soldier.Events
         }
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var l = new List<byte>();
             l.Add((byte)OpCode);
             // The whole bank is written as byte 1, leaving the high nibble zero for banks below

@@ -56,7 +56,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var l = new List<byte>();
             l.Add((byte)OpCode);
             l.Add((byte)((byte)Destination.Bank << 4));

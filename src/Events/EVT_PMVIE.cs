@@ -30,7 +30,7 @@ namespace soldier.Events
 
     internal override void EncodeData()
     {
-      Data = new byte[(int)Size];
+      Data = new byte[Size];
       Data[0] = (byte)OpCode;
       // Taken from MovieID, so DecodeData or the setter must have stored "Movie" first.
       Data[1] = MovieID;

@@ -22,7 +22,7 @@ namespace soldier.Events
             {
                 // The value is stored as a number through uint and long. EncodeData later narrows
                 // it to one byte, so values above 255 lose their high bits.
-                this.Params["Character1"] = (long)(uint)value;
+                this.Params["Character1"] = (long)value;
             }
         }
 
@@ -34,7 +34,7 @@ namespace soldier.Events
             }
             set
             {
-                this.Params["Character2"] = (long)(uint)value;
+                this.Params["Character2"] = (long)value;
             }
         }
 
@@ -46,7 +46,7 @@ namespace soldier.Events
             }
             set
             {
-                this.Params["Character3"] = (long)(uint)value;
+                this.Params["Character3"] = (long)value;
             }
         }
 

@@ -11,11 +11,11 @@ namespace soldier.Events
         {
             get
             {
-                return (PartyCharacter)((uint)Params["Character"]);
+                return (PartyCharacter)Params["Character"];
             }
             set
             {
-                Params["Character"] = (long)(uint)value;
+                Params["Character"] = (long)value;
             }
         }
         internal override void DecodeData()

@@ -2,8 +2,8 @@ namespace soldier.Events {
     public class EVT_PRTYP : FF7EventObject {
         public EVT_PRTYP() : base(eventOpCodes.EVT_PRTYP) { }
         public PartyCharacter CharacterID {
-            get { return (PartyCharacter)(uint)Params["Character"]; }
-            set { Params["Character"] = (long)(uint)value; }
+            get { return (PartyCharacter)Params["Character"]; }
+            set { Params["Character"] = (long)value; }
         }
         internal override void DecodeData() {
             Params.Clear();

@@ -8,25 +8,25 @@ namespace soldier.Events
 
         public StrVariables X
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankX"], (long)Params["ValueX"]); }
+            get { return new StrVariables((eventBanks)Params["BankX"], Params["ValueX"]); }
             set { Params["BankX"] = (long)value.Bank; Params["ValueX"] = value.Address; }
         }
 
         public StrVariables Y
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankY"], (long)Params["ValueY"]); }
+            get { return new StrVariables((eventBanks)Params["BankY"], Params["ValueY"]); }
             set { Params["BankY"] = (long)value.Bank; Params["ValueY"] = value.Address; }
         }
 
         public StrVariables Z
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankZ"], (long)Params["ValueZ"]); }
+            get { return new StrVariables((eventBanks)Params["BankZ"], Params["ValueZ"]); }
             set { Params["BankZ"] = (long)value.Bank; Params["ValueZ"] = value.Address; }
         }
 
         public StrVariables TriangleId
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankI"], (long)Params["ValueI"]); }
+            get { return new StrVariables((eventBanks)Params["BankI"], Params["ValueI"]); }
             set { Params["BankI"] = (long)value.Bank; Params["ValueI"] = value.Address; }
         }
 
@@ -55,7 +55,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
 
             var lstByte = new List<byte>();
             lstByte.Add((byte)OpCode);

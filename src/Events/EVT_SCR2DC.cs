@@ -8,19 +8,19 @@ namespace soldier.Events
 
         public StrVariables X
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankX"], (long)Params["ValueX"]); }
+            get { return new StrVariables((eventBanks)Params["BankX"], Params["ValueX"]); }
             set { Params["BankX"] = (long)value.Bank; Params["ValueX"] = value.Address; }
         }
 
         public StrVariables Y
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankY"], (long)Params["ValueY"]); }
+            get { return new StrVariables((eventBanks)Params["BankY"], Params["ValueY"]); }
             set { Params["BankY"] = (long)value.Bank; Params["ValueY"] = value.Address; }
         }
 
         public StrVariables Speed
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankS"], (long)Params["ValueS"]); }
+            get { return new StrVariables((eventBanks)Params["BankS"], Params["ValueS"]); }
             set { Params["BankS"] = (long)value.Bank; Params["ValueS"] = value.Address; }
         }
 
@@ -42,7 +42,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var lstByte = new List<byte>();
             lstByte.Add((byte)OpCode);
 

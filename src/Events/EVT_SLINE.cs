@@ -8,37 +8,37 @@ namespace soldier.Events
         
         public StrVariables Xa
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankXa"], (long)Params["ValueXa"]); }
+            get { return new StrVariables((eventBanks)Params["BankXa"], Params["ValueXa"]); }
             set { Params["BankXa"] = (long)value.Bank; Params["ValueXa"] = value.Address; }
         }
 
         public StrVariables Ya
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankYa"], (long)Params["ValueYa"]); }
+            get { return new StrVariables((eventBanks)Params["BankYa"], Params["ValueYa"]); }
             set { Params["BankYa"] = (long)value.Bank; Params["ValueYa"] = value.Address; }
         }
 
         public StrVariables Za
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankZa"], (long)Params["ValueZa"]); }
+            get { return new StrVariables((eventBanks)Params["BankZa"], Params["ValueZa"]); }
             set { Params["BankZa"] = (long)value.Bank; Params["ValueZa"] = value.Address; }
         }
 
         public StrVariables Xb
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankXb"], (long)Params["ValueXb"]); }
+            get { return new StrVariables((eventBanks)Params["BankXb"], Params["ValueXb"]); }
             set { Params["BankXb"] = (long)value.Bank; Params["ValueXb"] = value.Address; }
         }
 
         public StrVariables Yb
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankYb"], (long)Params["ValueYb"]); }
+            get { return new StrVariables((eventBanks)Params["BankYb"], Params["ValueYb"]); }
             set { Params["BankYb"] = (long)value.Bank; Params["ValueYb"] = value.Address; }
         }
 
         public StrVariables Zb
         {
-            get { return new StrVariables((eventBanks)(long)Params["BankZb"], (long)Params["ValueZb"]); }
+            get { return new StrVariables((eventBanks)Params["BankZb"], Params["ValueZb"]); }
             set { Params["BankZb"] = (long)value.Bank; Params["ValueZb"] = value.Address; }
         }
 
@@ -64,7 +64,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             var lstByte = new List<byte>();
             lstByte.Add((byte)OpCode);
             

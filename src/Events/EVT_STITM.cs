@@ -50,8 +50,7 @@ namespace soldier.Events
             finalData.Add((byte)(((byte)ItemType.Bank << 4) + (byte)Amount.Bank));
             finalData.AddRange(EncodeOper(ItemType.Address, zlen.Z_WORD, false));
 
-            long arghh = Amount.Address;
-            finalData.AddRange(EncodeOper(arghh, zlen.Z_BYTE, false));
+            finalData.AddRange(EncodeOper(Amount.Address, zlen.Z_BYTE, false));
 
             Data = finalData.ToArray();
         }

@@ -30,7 +30,7 @@ namespace soldier.Events
         {
             // EncodeData writes straight into a Size-long array, so Size must be at least 2 to
             // hold the opcode and the id.
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
 
             Data[0] = (byte)OpCode;
             Data[1] = (byte)Params["IdWindow"];

@@ -17,7 +17,7 @@ namespace soldier.Events
 
         public WindowMode Mode
         {
-            get { return (WindowMode)(uint)Params["Mode"]; }
+            get { return (WindowMode)Params["Mode"]; }
             set { Params["Mode"] = (uint)value; }
         }
 
@@ -37,7 +37,7 @@ namespace soldier.Events
 
         internal override void EncodeData()
         {
-            Data = new byte[(int)Size];
+            Data = new byte[Size];
             Data[0] = (byte)OpCode;
             Data[1] = (byte)Params["IdWindow"];
             Data[2] = (byte)Params["Mode"];

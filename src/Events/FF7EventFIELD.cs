@@ -20,11 +20,11 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)((int)Params["BankS"]), Params["ValueS"]);
+                return new StrVariables((eventBanks)Params["BankS"], Params["ValueS"]);
             }
             set
             {
-                Params["BankS"] = (long)(int)value.Bank;
+                Params["BankS"] = (long)value.Bank;
                 Params["ValueS"] = value.Address;
             }
         }
@@ -53,7 +53,7 @@ namespace soldier.Events
         {
             get
             {
-                return (long)Params["Switch"] == 0x1;
+                return Params["Switch"] == 0x1;
             }
             set
             {
@@ -81,11 +81,11 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)((int)Params["Bank"]), Params["Value"]);
+                return new StrVariables((eventBanks)Params["Bank"], Params["Value"]);
             }
             set
             {
-                Params["Bank"] = (long)(int)value.Bank;
+                Params["Bank"] = (long)value.Bank;
                 Params["Value"] = value.Address;
             }
         }
@@ -114,11 +114,11 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)((int)Params["BankR"]), Params["ValueR"]);
+                return new StrVariables((eventBanks)Params["BankR"], Params["ValueR"]);
             }
             set
             {
-                Params["BankR"] = (long)(int)value.Bank;
+                Params["BankR"] = (long)value.Bank;
                 Params["ValueR"] = value.Address;
             }
         }
@@ -126,11 +126,11 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)((int)Params["BankG"]), Params["ValueG"]);
+                return new StrVariables((eventBanks)Params["BankG"], Params["ValueG"]);
             }
             set
             {
-                Params["BankG"] = (long)(int)value.Bank;
+                Params["BankG"] = (long)value.Bank;
                 Params["ValueG"] = value.Address;
             }
         }
@@ -138,11 +138,11 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)((int)Params["BankB"]), Params["ValueB"]);
+                return new StrVariables((eventBanks)Params["BankB"], Params["ValueB"]);
             }
             set
             {
-                Params["BankB"] = (long)(int)value.Bank;
+                Params["BankB"] = (long)value.Bank;
                 Params["ValueB"] = value.Address;
             }
         }
@@ -161,11 +161,11 @@ namespace soldier.Events
         {
             get
             {
-                return (FadeType)((uint)Params["Type"]);
+                return (FadeType)Params["Type"];
             }
             set
             {
-                Params["Type"] = (long)(uint)value;
+                Params["Type"] = (long)value;
             }
         }
         public byte Adjust

@@ -16,11 +16,11 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)((int)Params["FirstBank"]), Params["FirstValue"]);
+                return new StrVariables((eventBanks)Params["FirstBank"], Params["FirstValue"]);
             }
             set
             {
-                Params["FirstBank"] = (long)(int)value.Bank;
+                Params["FirstBank"] = (long)value.Bank;
                 Params["FirstValue"] = value.Address;
             }
         }
@@ -28,11 +28,11 @@ namespace soldier.Events
         {
             get
             {
-                return new StrVariables((eventBanks)((int)Params["SecondBank"]), Params["SecondValue"]);
+                return new StrVariables((eventBanks)Params["SecondBank"], Params["SecondValue"]);
             }
             set
             {
-                Params["SecondBank"] = (long)(int)value.Bank;
+                Params["SecondBank"] = (long)value.Bank;
                 Params["SecondValue"] = value.Address;
             }
         }
@@ -40,11 +40,11 @@ namespace soldier.Events
         {
             get
             {
-                return (eventConditions)((int)Params["Condition"]);
+                return (eventConditions)Params["Condition"];
             }
             set
             {
-                Params["Condition"] = (long)(int)value;
+                Params["Condition"] = (long)value;
             }
         }
         protected String DataToString(String pFirst, String pSecond)
@@ -63,20 +63,20 @@ namespace soldier.Events
             Params.Clear();
             Params.Add("FirstBank", (long)(Data[1] >> 4));
             Params.Add("SecondBank", (long)(Data[1] & 15));
-            ushort secondToken = 0;
+            ushort lSecondOffset = 0;
             switch (pSize)
             {
                 case zlen.Z_BYTE:
-                    secondToken = 3;
+                    lSecondOffset = 3;
                     break;
                 case zlen.Z_WORD:
-                    secondToken = 4;
+                    lSecondOffset = 4;
                     break;
                 default:
                     throw new FF7Exception(eErrorCodes.ILLEGAL_SIZE, "Illegal size!");
             }
             Params.Add("FirstValue", DecodeOper(Data, 2, pSize, false));
-            Params.Add("SecondValue", DecodeOper(Data, secondToken, pSize, pSign));
+            Params.Add("SecondValue", DecodeOper(Data, lSecondOffset, pSize, pSign));
             switch (pSize)
             {
                 case zlen.Z_BYTE:
@@ -122,11 +122,11 @@ namespace soldier.Events
             lDatas[1] += (byte)SecondValue.Bank;
             lDatas.AddRange(EncodeOper(SecondValue.Address, pSize, pSign));
             lDatas.Add((byte)Condition);
-            ushort lDataSize = CalculateJump(pLong);
-            lDatas.Add((byte)(lDataSize & 255));
+            ushort lJump = CalculateJump(pLong);
+            lDatas.Add((byte)(lJump & 255));
             if (pLong)
             {
-                lDatas.Add((byte)(lDataSize >> 8));
+                lDatas.Add((byte)(lJump >> 8));
             }
             Data = lDatas.ToArray();
         }
@@ -266,11 +266,11 @@ namespace soldier.Events
         }
         public override String ToStringRuntime()
         {
-            return DataToString(DecodeParamValue((StrVariables)FirstValue, zlen.Z_WORD, false), DecodeParamValue((StrVariables)SecondValue, zlen.Z_WORD, false));
+            return DataToString(DecodeParamValue(FirstValue, zlen.Z_WORD, false), DecodeParamValue(SecondValue, zlen.Z_WORD, false));
         }
         public static DataToStringFunc DataToStringPrototype = delegate (EVT_IFUWL pEvent)
         {
-            return pEvent.DataToString(DecodeParamValue((StrVariables)pEvent.FirstValue, zlen.Z_WORD, false), DecodeParamValue((StrVariables)pEvent.SecondValue, zlen.Z_WORD, false));
+            return pEvent.DataToString(DecodeParamValue(pEvent.FirstValue, zlen.Z_WORD, false), DecodeParamValue(pEvent.SecondValue, zlen.Z_WORD, false));
         };
         public delegate String DataToStringFunc(EVT_IFUWL pEvent);
     }
@@ -289,11 +289,11 @@ namespace soldier.Events
         }
         public override String ToStringRuntime()
         {
-            return DataToString(DecodeParamValue((StrVariables)FirstValue, zlen.Z_BYTE, false), DecodeParamValue((StrVariables)SecondValue, zlen.Z_BYTE, false));
+            return DataToString(DecodeParamValue(FirstValue, zlen.Z_BYTE, false), DecodeParamValue(SecondValue, zlen.Z_BYTE, false));
         }
         public static DataToStringFunc DataToStringPrototype = delegate (EVT_IFUB pEvent)
         {
-            return pEvent.DataToString(DecodeParamValue((StrVariables)pEvent.FirstValue, zlen.Z_BYTE, false), DecodeParamValue((StrVariables)pEvent.SecondValue, zlen.Z_BYTE, false));
+            return pEvent.DataToString(DecodeParamValue(pEvent.FirstValue, zlen.Z_BYTE, false), DecodeParamValue(pEvent.SecondValue, zlen.Z_BYTE, false));
         };
         public delegate String DataToStringFunc(EVT_IFUB pEvent);
     }
@@ -312,7 +312,7 @@ namespace soldier.Events
         }
         public override String ToStringRuntime()
         {
-            return DataToString(DecodeParamValue((StrVariables)FirstValue, zlen.Z_BYTE, false), DecodeParamValue((StrVariables)SecondValue, zlen.Z_BYTE, false));
+            return DataToString(DecodeParamValue(FirstValue, zlen.Z_BYTE, false), DecodeParamValue(SecondValue, zlen.Z_BYTE, false));
         }
     }
     public class EVT_IFUW : FF7EventIF
@@ -330,7 +330,7 @@ namespace soldier.Events
         }
         public override String ToStringRuntime()
         {
-            return DataToString(DecodeParamValue((StrVariables)FirstValue, zlen.Z_WORD, false), DecodeParamValue((StrVariables)SecondValue, zlen.Z_WORD, false));
+            return DataToString(DecodeParamValue(FirstValue, zlen.Z_WORD, false), DecodeParamValue(SecondValue, zlen.Z_WORD, false));
         }
     }
     public class EVT_IFPRTYQ : FF7EventObjectFlow
@@ -343,11 +343,11 @@ namespace soldier.Events
         {
             get
             {
-                return (PartyCharacter)((uint)Params["Character"]);
+                return (PartyCharacter)Params["Character"];
             }
             set
             {
-                Params["Character"] = (long)(uint)value;
+                Params["Character"] = (long)value;
             }
         }
         internal override void DecodeData()
@@ -363,10 +363,10 @@ namespace soldier.Events
             Data = new byte[Size];
             Data[0] = (byte)OpCode;
             Data[1] = (byte)CharacterID;
-            ushort lDataSize = CalculateJump(false);
-            if (lDataSize > 0)
+            ushort lJump = CalculateJump(false);
+            if (lJump > 0)
             {
-                Data[2] = (byte)(lDataSize & 255);
+                Data[2] = (byte)(lJump & 255);
             }
         }
     }

@@ -32,12 +32,12 @@ namespace soldier.Events
         {
             Data = new byte[Size];
             Data[0] = (byte)OpCode;
-            Data[1] = (byte)((long)Params["Buttons"] >> 8);
-            Data[2] = (byte)((long)Params["Buttons"] & 255);
-            ushort lDataSize = CalculateJump(false);
-            if (lDataSize > 0)
+            Data[1] = (byte)(Params["Buttons"] >> 8);
+            Data[2] = (byte)(Params["Buttons"] & 255);
+            ushort lJump = CalculateJump(false);
+            if (lJump > 0)
             {
-                Data[3] = (byte)(lDataSize & 255);
+                Data[3] = (byte)(lJump & 255);
             }
         }
     }

@@ -12,11 +12,11 @@ namespace soldier.Events
         {
             get
             {
-                return (PartyCharacter)((uint)Params["Party"]);
+                return (PartyCharacter)Params["Party"];
             }
             set
             {
-                Params["Party"] = (long)(uint)value;
+                Params["Party"] = (long)value;
             }
         }
         internal override void DecodeData()
@@ -56,7 +56,7 @@ namespace soldier.Events
         {
             Data = new byte[Size];
             Data[0] = (byte)OpCode;
-            Data[1] = (Byte)Speed;
+            Data[1] = Speed;
         }
     }
 }

@@ -77,14 +77,14 @@ namespace soldier.Events
             Data = new byte[Size];
             Data[0] = (byte)OpCode;
             Data[1] = (Byte)Params["IdWindow"];
-            Data[2] = (byte)(((long)Params["X"]) & 0xFF);
-            Data[3] = (byte)(((long)Params["X"]) >> 8);
-            Data[4] = (byte)(((long)Params["Y"]) & 0xFF);
-            Data[5] = (byte)(((long)Params["Y"]) >> 8);
-            Data[6] = (byte)(((long)Params["Width"]) & 0xFF);
-            Data[7] = (byte)(((long)Params["Width"]) >> 8);
-            Data[8] = (byte)(((long)Params["Height"]) & 0xFF);
-            Data[9] = (byte)(((long)Params["Height"]) >> 8);
+            Data[2] = (byte)(Params["X"] & 0xFF);
+            Data[3] = (byte)(Params["X"] >> 8);
+            Data[4] = (byte)(Params["Y"] & 0xFF);
+            Data[5] = (byte)(Params["Y"] >> 8);
+            Data[6] = (byte)(Params["Width"] & 0xFF);
+            Data[7] = (byte)(Params["Width"] >> 8);
+            Data[8] = (byte)(Params["Height"] & 0xFF);
+            Data[9] = (byte)(Params["Height"] >> 8);
         }
     }
     public class EVT_WROW : FF7EventObject
