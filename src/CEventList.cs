@@ -151,13 +151,6 @@ namespace soldier
 
             //Creation of the "equivalent" C structures
             List<FF7EventObject> _lstEvtBeingStudied = this.FindAll(
-                 delegate(FF7EventObject pMatch)
-                 {
-                     return pMatch.IsType(typeof(EVTFLOW_IF));
-                 }
-                  );
-
-            _lstEvtBeingStudied = this.FindAll(
             delegate(FF7EventObject pMatch)
             {
                 return (pMatch.IsType(typeof(EVTFLOW_IF)) ||
@@ -170,18 +163,10 @@ namespace soldier
             while (_lstEvtBeingStudied.Count > 0)
             {
                 FF7EventObjectFlow _evOrigin = (FF7EventObjectFlow)_lstEvtBeingStudied[_lstEvtBeingStudied.Count - 1];
-                bool _ifStructureFound = true;
                 FF7EventObject _evtJMPDestination = null;
                 FF7EventObject _evtPotentialJMPF = null;
-                FF7EventObject _beforeJMPDestination = null;
 
-                FF7EventObject _previousEvt = null;
-                FF7EventObject _nextEvt = null;
-
-                if (this.IndexOf(_evOrigin.Id) > 0)
-                    _previousEvt = this[this.IndexOf(_evOrigin.Id) - 1];
-
-                _nextEvt = this[this.IndexOf(_evOrigin.Id) + 1];
+                FF7EventObject _nextEvt = this[this.IndexOf(_evOrigin.Id) + 1];
 
                 if (_evOrigin.Jump > 0)
                 {
@@ -241,10 +226,7 @@ namespace soldier
                     }
                 }
 
-                if (_ifStructureFound)
-                {
-                    _lstEvtBeingStudied.Remove(_evOrigin);
-                }
+                _lstEvtBeingStudied.Remove(_evOrigin);
             }
         }
 
@@ -287,16 +269,6 @@ namespace soldier
                 });
             foreach (EVTFLOW_IF _evRepeatUntil in lstRptUnt)
             {
-                FF7EventObject _previousEvt = null;
-                FF7EventObject _jumpEvt = null;
-
-                if (this.IndexOf(_evRepeatUntil.Jump) > 0)
-                    _previousEvt = this[this.IndexOf(_evRepeatUntil.Jump) - 1];
-                _jumpEvt = this.Get(_evRepeatUntil.Jump);
-
-                if (this.IndexOf(_evRepeatUntil.Id) > 0)
-                    _previousEvt = this[this.IndexOf(_evRepeatUntil.Id) - 1];
-
                 // The test goes back to the end of the loop body, just before the loop's exit
                 FF7EventObject _loopStart = this[this.IndexOf(_evRepeatUntil.Id) + 1];
                 this.Remove(_evRepeatUntil, false, true);
@@ -520,7 +492,7 @@ namespace soldier
             m_addresses.RemoveAt(p_index);
             for (int i = p_index; i < m_addresses.Count; ++i)
             {
-                m_addresses[i] -= (ushort)this[p_index].Size;
+                m_addresses[i] -= this[p_index].Size;
             }
             if (this[p_index].CurrentScript == this && this != FF7EventObject.EventsAlone)
             {
@@ -646,7 +618,7 @@ namespace soldier
             ushort _addr = 0;
             if (p_index > 0)
             {
-                _addr = (ushort)m_addresses[p_index - 1];
+                _addr = m_addresses[p_index - 1];
                 _addr += this[p_index - 1].Size;
             }
 
@@ -654,7 +626,7 @@ namespace soldier
 
             for (int i = p_index + 1; i < this.Count; ++i)
             {
-                m_addresses[i] += (ushort)this[p_index].Size;
+                m_addresses[i] += this[p_index].Size;
             }
         }
 
@@ -720,8 +692,8 @@ namespace soldier
 
                 for (int i = p_index + 1; i < Count; ++i)
                 {
-                    m_addresses[i] -= (ushort)this[p_index].Size;
-                    m_addresses[i] += (ushort)value.Size;
+                    m_addresses[i] -= this[p_index].Size;
+                    m_addresses[i] += value.Size;
                 }
 
                 if (base[p_index].CurrentScript == this && this != FF7EventObject.EventsAlone)

@@ -437,20 +437,20 @@ namespace soldier
                     case eValueType.PRIMITIVE:
                         return pVar.Address.ToString();
                     default:
-                        string m_name = "";
+                        string l_name = "";
                         Type objType = Type.GetType("soldier." + pVar.ValueType.ToString());
-                        if (Enum.IsDefined(objType, (uint)pVar.Address)) m_name =  objType.Name + "." + Enum.GetName(objType, pVar.Address);
+                        if (Enum.IsDefined(objType, (uint)pVar.Address)) l_name =  objType.Name + "." + Enum.GetName(objType, pVar.Address);
                         else
                         {
-                            m_name = "";
+                            l_name = "";
                             foreach (uint item in Enum.GetValues(objType))
                             {
-                                if ((uint.Parse(pVar.Address.ToString()) & item) > 0) m_name += objType.Name + "." + Enum.Parse(objType, item.ToString()) + " | ";
+                                if ((uint.Parse(pVar.Address.ToString()) & item) > 0) l_name += objType.Name + "." + Enum.Parse(objType, item.ToString()) + " | ";
                             }
-                            if (String.IsNullOrEmpty(m_name)) throw new FF7Exception("Bad enum");
-                            else m_name = m_name.Remove(m_name.LastIndexOf(" | "), 3);
+                            if (String.IsNullOrEmpty(l_name)) throw new FF7Exception("Bad enum");
+                            else l_name = l_name.Remove(l_name.LastIndexOf(" | "), 3);
                         }
-                        return m_name;
+                        return l_name;
                 }
             }
             else
@@ -591,13 +591,13 @@ namespace soldier
 
         public string ToStringRuntime(Boolean pGeneric)
         {
-            XmlElement m_op = CResourceManager.EventTable.Find(
+            XmlElement l_op = CResourceManager.EventTable.Find(
                 delegate(XmlElement pMatch) { return pMatch.HasAttribute("code") && pMatch.HasAttribute("display") && Convert.ToUInt16(pMatch.Attributes["code"].Value, 16) == (int)this.OpCode; }
             );
 
-            if (!pGeneric && m_op != null && !IsType(typeof(soldier.Events.EVT_GENERIC)))
+            if (!pGeneric && l_op != null && !IsType(typeof(soldier.Events.EVT_GENERIC)))
             {
-                string str = m_op.Attributes["display"].Value; // Gets the display format
+                string str = l_op.Attributes["display"].Value; // Gets the display format
                 Regex regEx = new Regex(@"\{([0-9a-zA-Z_]+)\}", RegexOptions.IgnoreCase); // {xxx} will be captured
                 MatchCollection mc = regEx.Matches(str);
                 foreach (Match m in mc)
@@ -689,15 +689,15 @@ namespace soldier
             {
                 retVal = "N°" + this.Id.ToString();
                 retVal += "-@" + this.CurrentScript.AddressOf(Id).ToString();
-                string m_flags = "";
+                string l_flags = "";
                 foreach (Int64 curFlag in this.Flags)
                 {
-                    m_flags += curFlag + ",";
+                    l_flags += curFlag + ",";
                 }
-                if (m_flags.Length > 0)
+                if (l_flags.Length > 0)
                 {
-                    m_flags = m_flags.Substring(0, m_flags.Length - 1);
-                    retVal += " [" + m_flags + "]";
+                    l_flags = l_flags.Substring(0, l_flags.Length - 1);
+                    retVal += " [" + l_flags + "]";
                 }
 
                 if (Params.Count > 0) retVal += ": " + this.ToStringRuntime();
