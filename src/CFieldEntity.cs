@@ -134,7 +134,6 @@ namespace soldier
         {
             if (HasModel)
             {
-                int index = Scripts[0].FindIndex(0, pObj => pObj.OpCode == eventOpCodes.EVT_CHAR);
                 globalModelID l_id = m_model.ModelsInfos.GlobalModelId;
                 return (l_id >= globalModelID.Cloud && l_id <= globalModelID.Vincent) ? (eEntityType)l_id : eEntityType.FieldModel;
             }
@@ -150,10 +149,10 @@ namespace soldier
         public eScriptType GetScriptType(int p_numScript)
         {
             int index_char = Scripts[0].FindIndex(0, pObj => pObj.OpCode == eventOpCodes.EVT_CHAR);
-            int index_dir = Scripts[0].FindIndex(0, pObj => pObj.OpCode == eventOpCodes.EVT_LINE);
+            int index_line = Scripts[0].FindIndex(0, pObj => pObj.OpCode == eventOpCodes.EVT_LINE);
 
 
-            if (index_char > -1 || index_dir > -1)
+            if (index_char > -1 || index_line > -1)
             {
                 switch (p_numScript)
                 {
@@ -164,7 +163,7 @@ namespace soldier
                 }
             }
 
-            if ( index_dir > -1)
+            if ( index_line > -1)
             {
                 switch (p_numScript)
                 {

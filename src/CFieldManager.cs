@@ -108,10 +108,6 @@ namespace soldier
         /// </summary>
         private StrDataArea[] m_otherDatas;
         /// <summary>
-        /// Tableau temporaire de messages.
-        /// </summary>
-        private StrDataArea t_msgs;
-        /// <summary>
         /// Holds true if event flow should be decoded when loading a file.
         /// Combines,for each entity, all decoded events together.
         /// </summary>
@@ -127,8 +123,7 @@ namespace soldier
         private List<StrLayer1Tile>[] m_tiles; // Tuiles de la couche 1
         private List<StrLayer2Tile>[] m_tiles2;     // Tuiles de la couche 2
         private StrLayer1Tile m_tile;           // Tuile maniplulée
-        private StrLayer2Tile m_tile2;          // Tuile maniplulée
-        private StrParamTile m_tile3;           // Tuile maniplulée
+        private StrParamTile m_tileParam;           // Tuile maniplulée
         private ushort m_largeurMax, m_largeurMin, m_hauteurMax, m_hauteurMin;
         private ushort m_firstTexID1, m_firstTexID2;
         private List<uint> m_nbTiles;
@@ -503,7 +498,7 @@ namespace soldier
             MemoryStream ms = new MemoryStream();
 
             //Debut
-            ms.Write(m_decHeader, 0, 28);
+            ms.Write(m_decHeader, 0, m_myParams.SIZE_HEADER);
 
             ushort offsetS = 0;
 
@@ -518,7 +513,7 @@ namespace soldier
             ms.Write(m_unk3, 0, 9);
             //End ------------------
 
-            offsetS += 16;
+            offsetS += m_myParams.START_NAMES;
 
             //Begin UnknownNames
             for (int i = 0; i < m_nbrUnkNames; i++)
@@ -582,11 +577,11 @@ namespace soldier
                     if (tempBuffer.Length > 0)
                         _offsetScript = _offsetNewScript;
 
-                    ms.Seek(28 + offsetEA + _idE * 64 + _idS * 2, SeekOrigin.Begin);
+                    ms.Seek(m_myParams.SIZE_HEADER + offsetEA + _idE * 64 + _idS * 2, SeekOrigin.Begin);
                     ms.Write(BitConverter.GetBytes(tempBuffer.Length > 0 ? _offsetScript : (ushort)0), 0, 2);
 
                     if (tempBuffer.Length > 0) {
-                        ms.Seek(_offsetScript + 28, SeekOrigin.Begin);
+                        ms.Seek(_offsetScript + m_myParams.SIZE_HEADER, SeekOrigin.Begin);
                         ms.Write(tempBuffer, 0, tempBuffer.Length);
                         offsetS += (ushort)tempBuffer.Length;
                         _offsetNewScript += (ushort)tempBuffer.Length;
@@ -636,7 +631,7 @@ namespace soldier
             if (m_nbrAkaos > 0)
             {
                 _cpt = offsetS - (int)m_adrAkaos[0];
-                ms.Seek(_offsetAkao + 28, SeekOrigin.Begin);
+                ms.Seek(_offsetAkao + m_myParams.SIZE_HEADER, SeekOrigin.Begin);
                 for (int i = 0; i < m_nbrAkaos; i++)
                 {
                     ms.Write(BitConverter.GetBytes(m_adrAkaos[i] + _cpt), 0, 4);
@@ -711,7 +706,7 @@ namespace soldier
           if (pNumBones > 0) 
           {
               bones = new List<StrModelBone>();
-              for ( int j = 0; j < (int)pNumBones; j++) 
+              for ( int j = 0; j < pNumBones; j++) 
               {
                   StrModelBone bone;
 
@@ -768,8 +763,6 @@ namespace soldier
                 partie.offset_prec = BitConverter.ToUInt32(_buffer, pOffsetParts);
                 pOffsetParts += 4;
 
-                int t = 0;
-
                 partie.vertices = new List<StrVertex>();
                 for (int j = 0; j < partie.num_vertex; j++)
                 {
@@ -780,7 +773,6 @@ namespace soldier
                     vert.z = BitConverter.ToInt16(_buffer, (int)(partie.offset_vertex + 8) + j * 8);
 
                     partie.vertices.Add(vert);
-                    t += 8;
                 }
 
                 partie.texcoords = new List<StrTexcoord>();
@@ -792,7 +784,6 @@ namespace soldier
                     text.v = _buffer[(int)partie.offset_vertex + partie.offset_texcoord + j * 2 + 1];
 
                     partie.texcoords.Add(text);
-                    t += 2;
                 }
 
                 int a = (int)partie.offset_vertex + partie.offset_poly;
@@ -827,7 +818,6 @@ namespace soldier
                     tabQCT[2].t = _buffer[a++];
 
                     partie.quad_color_tex.Add(tabQCT);
-                    t += 24;
                 }
 
                 partie.tri_color_tex = new List<StrColorTex[]>();
@@ -857,7 +847,6 @@ namespace soldier
                     a++;
 
                     partie.tri_color_tex.Add(tabTCT);
-                    t += 20;
                 }
 
                 partie.quad_mono_tex = new List<StrMonoTex[]>();
@@ -882,7 +871,6 @@ namespace soldier
 
                     partie.quad_mono_tex.Add(tabQMT);
                     partie.quad_mono_tex_commun.Add(QMTc);
-                    t += 12;
                 }
 
                 partie.tri_mono_tex = new List<StrMonoTex[]>();
@@ -907,7 +895,6 @@ namespace soldier
 
                     partie.tri_mono_tex.Add(tabTMT);
                     partie.tri_mono_tex_commun.Add(TMTc);
-                    t += 12;
                 }
                 
                 partie.tri_mono = new List<StrMono[]>();
@@ -928,7 +915,6 @@ namespace soldier
 
                     partie.tri_mono.Add(tabTM);
                     partie.tri_mono_commun.Add(TMc);
-                    t += 8;
                 }
 
                 partie.quad_mono = new List<StrMono[]>();
@@ -949,7 +935,6 @@ namespace soldier
 
                     partie.quad_mono.Add(tabQM);
                     partie.quad_mono_commun.Add(QMc);
-                    t += 8;
                 }
 
                 partie.tri_color = new List<StrColor[]>();
@@ -974,7 +959,6 @@ namespace soldier
                     tabTC[2].c.b = _buffer[a++];
                     tabTC[2].n = _buffer[a++];
                     partie.tri_color.Add(tabTC);
-                    t += 16;
                 }
 
                 partie.quad_color = new List<StrColor[]>();
@@ -1003,7 +987,6 @@ namespace soldier
                     tabQC[2].c.b = _buffer[a++];
                     tabQC[2].n = _buffer[a++];
                     partie.quad_color.Add(tabQC);
-                    t += 20;
                 }
 
                 int l = ((int) (partie.num_flags >> 8));
@@ -1225,12 +1208,12 @@ namespace soldier
                 // Si le modèle est un modèle de joueur
                 if (modelFile.Length > 0)
                 {
-                    byte[] pPData;
+                    byte[] playerData;
 
                     // On doit recharger depuis un fichier
                     if (string.IsNullOrEmpty(m_isoFile))
                     {
-                        pPData = CFieldManager.Decompress(
+                        playerData = CFieldManager.Decompress(
                             File.ReadAllBytes(Path.Combine(new FileInfo(m_bsxFile).DirectoryName, modelFile))).GetBuffer();
                     }
                     else // Si on doit recharger le fichier depuis un ISO.
@@ -1243,27 +1226,27 @@ namespace soldier
 
                         using (MemoryStream _ms = CFieldManager.Decompress(fileData))
                         {
-                            pPData = _ms.GetBuffer();
+                            playerData = _ms.GetBuffer();
                         }
                     }
 
                     // Lecture:
-                    uint secOffset = BitConverter.ToUInt32(pPData, 4);
+                    uint secOffset = BitConverter.ToUInt32(playerData, 4);
 
-                    cFM.m_num_bones = pPData[secOffset + 2];
-                    cFM.m_num_parts = pPData[secOffset + 3];
-                    cFM.m_num_animations += pPData[secOffset + 4];
+                    cFM.m_num_bones = playerData[secOffset + 2];
+                    cFM.m_num_parts = playerData[secOffset + 3];
+                    cFM.m_num_animations += playerData[secOffset + 4];
 
-                    int offsetBones = BitConverter.ToInt32(pPData, (int)(secOffset + 0x1C)) & 0x7FFFFFFF;
-                    cFM.m_bones = ReadBones(pPData, cFM.m_num_bones, offsetBones);
+                    int offsetBones = BitConverter.ToInt32(playerData, (int)(secOffset + 0x1C)) & 0x7FFFFFFF;
+                    cFM.m_bones = ReadBones(playerData, cFM.m_num_bones, offsetBones);
                     offsetBones += cFM.m_num_bones * 4;
 
-                    cFM.m_parts = ReadParts(pPData, cFM.m_num_parts, offsetBones);
+                    cFM.m_parts = ReadParts(playerData, cFM.m_num_parts, offsetBones);
                     offsetBones += cFM.m_num_parts * 32;
                     
-                    cFM.m_anims = ReadAnims(pPData, pPData[secOffset + 4], offsetBones);
-                    cFM.m_num_animations -= pPData[secOffset + 4];
-                    cFM.m_num_bcx_animations = pPData[secOffset + 4];
+                    cFM.m_anims = ReadAnims(playerData, playerData[secOffset + 4], offsetBones);
+                    cFM.m_num_animations -= playerData[secOffset + 4];
+                    cFM.m_num_bcx_animations = playerData[secOffset + 4];
 
                 }
                 else
@@ -1503,12 +1486,12 @@ namespace soldier
             m_decFile = ms.GetBuffer();
 
             // Extraction de l'entête :
-            m_decHeader = new byte[28];
+            m_decHeader = new byte[m_myParams.SIZE_HEADER];
             Array.Copy(m_decFile, 0, m_decHeader, 0, m_decHeader.Length);
 
-            m_nbrUnkNames = m_decFile[28 + 0];
+            m_nbrUnkNames = m_decFile[m_myParams.SIZE_HEADER + m_myParams.NB_NAMES];
             m_unk         = m_decFile[28 + 1];
-            m_nbrAkaos    = m_decFile[28 + 6];
+            m_nbrAkaos    = m_decFile[m_myParams.SIZE_HEADER + m_myParams.NB_DATA];
 
             m_unk3 = new byte[9];
             Array.Copy(m_decFile, 28 + 7, m_unk3, 0, m_unk3.Length);
@@ -1517,15 +1500,15 @@ namespace soldier
             m_unkNames = new string[m_nbrUnkNames];
             int a = 0;
             for (byte i = 0; i < m_nbrUnkNames; i++) {
-                m_unkNames[i] = System.Text.Encoding.Latin1.GetString(m_decFile, 28 + 16 + a, 8);
+                m_unkNames[i] = System.Text.Encoding.Latin1.GetString(m_decFile, m_myParams.SIZE_HEADER + m_myParams.START_NAMES + a, 8);
                 a += 8;
             }
 
             // Extraction des noms des NPC
-            for (byte i = 0; i < m_decFile[28 + 2]; i++) {
+            for (byte i = 0; i < m_decFile[m_myParams.SIZE_HEADER + m_myParams.NB_EntityS]; i++) {
                 CFieldEntity entity = new CFieldEntity();
 
-                entity.Name = System.Text.Encoding.Latin1.GetString(m_decFile, 28 + 16 + a, 8);
+                entity.Name = System.Text.Encoding.Latin1.GetString(m_decFile, m_myParams.SIZE_HEADER + m_myParams.START_NAMES + a, 8);
                 entity.Scripts = new CEventList[32];
 
                 // Deuxième initialisation (impérative)
@@ -1542,19 +1525,19 @@ namespace soldier
             if (m_nbrAkaos > 0) {
                 m_adrAkaos = new uint[m_nbrAkaos];
                 for (byte i = 0; i < m_nbrAkaos; i++) {
-                    m_adrAkaos[i] = BitConverter.ToUInt32(m_decFile, 28 + 16 + a);
+                    m_adrAkaos[i] = BitConverter.ToUInt32(m_decFile, m_myParams.SIZE_HEADER + m_myParams.START_NAMES + a);
                     a += 4;
                 }
             }
 
             // Extraction des scripts des NPC
             a = 0;
-            for (byte i = 0; i < m_decFile[28 + 2]; i++) {
+            for (byte i = 0; i < m_decFile[m_myParams.SIZE_HEADER + m_myParams.NB_EntityS]; i++) {
                 for (byte j = 0; j < 32; j++) {
-                    ushort adrScript = BitConverter.ToUInt16(m_decFile, 28 + 16 + 8 * m_decFile[28 + 0] + 8 * m_decFile[28 + 2] + 4 * m_nbrAkaos + 64 * i + j * 2);
+                    ushort adrScript = BitConverter.ToUInt16(m_decFile, m_myParams.SIZE_HEADER + m_myParams.START_NAMES + 8 * m_decFile[m_myParams.SIZE_HEADER + m_myParams.NB_NAMES] + 8 * m_decFile[m_myParams.SIZE_HEADER + m_myParams.NB_EntityS] + 4 * m_nbrAkaos + 64 * i + j * 2);
 
                     if (adrScript != 0) {
-                        int i1 = 28 + adrScript;
+                        int i1 = m_myParams.SIZE_HEADER + adrScript;
                         int i2 = i1;
                         
                         while (m_decFile[i2] != 0xFF)
@@ -1583,8 +1566,8 @@ namespace soldier
             m_adrWalkmesh = (ushort)(m_adressPSX[1] - m_adressPSX[0]);
 
             // Lecture des messages
-            m_adrTable = BitConverter.ToUInt16(m_decFile, 32);
-            int adrMsgs = 28 + m_adrTable;
+            m_adrTable = BitConverter.ToUInt16(m_decFile, m_myParams.SIZE_HEADER + m_myParams.ADR_TABLE);
+            int adrMsgs = m_myParams.SIZE_HEADER + m_adrTable;
             m_adrMessages = new ushort[BitConverter.ToUInt16(m_decFile, adrMsgs)];
             m_messages = new string[m_adrMessages.Length];
             for (int i = 0; i < m_adrMessages.Length; i++)
@@ -1592,7 +1575,7 @@ namespace soldier
                 m_adrMessages[i] = BitConverter.ToUInt16(m_decFile, adrMsgs + 2 + i * 2);
                 
                 int fin = adrMsgs + m_adrMessages[i];
-                while (m_decFile[fin] != 0xFF)
+                while (m_decFile[fin] != m_myParams.END_TEXT)
                 {
                     fin++;
                 }
@@ -1637,7 +1620,7 @@ namespace soldier
                     uint fin = (i + 1 < m_nbrAkaos) ? m_adrAkaos[i + 1] : m_adrWalkmesh;
                     m_Akaos[i].data = new byte[fin - m_adrAkaos[i]];
                     m_Akaos[i].size = (uint)m_Akaos[i].data.Length;
-                    Array.Copy(m_decFile, 28 + m_adrAkaos[i], m_Akaos[i].data, 0, m_Akaos[i].data.Length);
+                    Array.Copy(m_decFile, m_myParams.SIZE_HEADER + m_adrAkaos[i], m_Akaos[i].data, 0, m_Akaos[i].data.Length);
                 }
             }
 
@@ -1645,15 +1628,15 @@ namespace soldier
             m_otherDatas = new StrDataArea[5];
             for (int i = 0; i < 5; i++)
             {
-                int debut = (int)(m_adressPSX[i + 1] - m_adressPSX[0]) + 28;
-                int fin = (i < 4) ? (int)(m_adressPSX[i + 2] - m_adressPSX[0]) + 28 : posModels;
+                int debut = (int)(m_adressPSX[i + 1] - m_adressPSX[0]) + m_myParams.SIZE_HEADER;
+                int fin = (i < 4) ? (int)(m_adressPSX[i + 2] - m_adressPSX[0]) + m_myParams.SIZE_HEADER : posModels;
                 m_otherDatas[i].data = new byte[fin - debut];
                 m_otherDatas[i].size = (uint)m_otherDatas[i].data.Length;
                 Array.Copy(m_decFile, debut, m_otherDatas[i].data, 0, m_otherDatas[i].data.Length);
             }
 
             // Section 2 : walkmesh (nombre de secteurs, 3 vertices par secteur, puis les accès)
-            int sec = (int)(m_adressPSX[1] - m_adressPSX[0]) + 28;
+            int sec = (int)(m_adressPSX[1] - m_adressPSX[0]) + m_myParams.SIZE_HEADER;
             m_walkmesh = new List<StrWalkmeshSector>();
             for (int i = 0; i < BitConverter.ToUInt32(m_decFile, sec); i++)
             {
@@ -1671,7 +1654,7 @@ namespace soldier
             }
 
             // Section 3 : tuiles du décor (couche 1 par groupes, pages de texture, sprites)
-            sec = (int)(m_adressPSX[2] - m_adressPSX[0]) + 28;
+            sec = (int)(m_adressPSX[2] - m_adressPSX[0]) + m_myParams.SIZE_HEADER;
             int adrTiles = sec + (int)BitConverter.ToUInt32(m_decFile, sec);
             int adrPages = sec + (int)BitConverter.ToUInt32(m_decFile, sec + 4);
             int adrSprites = sec + (int)BitConverter.ToUInt32(m_decFile, sec + 8);
@@ -1705,10 +1688,10 @@ namespace soldier
                     {
                         // Sprite : sa page de texture, son groupe, son paramètre et son état
                         m_tiles2[1].Add(ReadTexturePage(BitConverter.ToUInt16(m_decFile, p + 8)));
-                        m_tile3.group = (ushort)(BitConverter.ToUInt16(m_decFile, p + 10) & 0xFFF);
-                        m_tile3.param = (byte)(m_decFile[p + 12] & 0x7F);
-                        m_tile3.blending = (byte)(m_decFile[p + 12] >> 7);
-                        m_tile3.state = m_decFile[p + 13];
+                        m_tileParam.group = (ushort)(BitConverter.ToUInt16(m_decFile, p + 10) & 0xFFF);
+                        m_tileParam.param = (byte)(m_decFile[p + 12] & 0x7F);
+                        m_tileParam.blending = (byte)(m_decFile[p + 12] >> 7);
+                        m_tileParam.state = m_decFile[p + 13];
                     }
                 }
             }
@@ -1721,7 +1704,7 @@ namespace soldier
             m_largeurMax = (ushort)maxX; m_hauteurMax = (ushort)maxY;
 
             // Section 4 : caméra (3 axes en virgule fixe, 4096 = 1.0, puis les translations)
-            sec = (int)(m_adressPSX[3] - m_adressPSX[0]) + 28;
+            sec = (int)(m_adressPSX[3] - m_adressPSX[0]) + m_myParams.SIZE_HEADER;
             for (int i = 0; i < 3; i++)
             {
                 m_cameraVertices[i].x = BitConverter.ToInt16(m_decFile, sec + i * 6) / 4096f;
@@ -2048,7 +2031,6 @@ namespace soldier
 
         private void AnalyzeMessage(string pMessage, out int pNbLgn, out int pNbCol, out int pDebutChoix, out int pFinChoix)
         {
-            string charTemp = "";
             int maxNbLgn = 0, maxNbCol = 0;
 
             pNbLgn = 0; pNbCol = 0; pDebutChoix = -1; pFinChoix = -1;
@@ -2058,9 +2040,6 @@ namespace soldier
             byte b = (byte)pMessage[0];
             foreach (char _chr in pMessage)
             {
-                // Saving instruction for a whole message
-                charTemp += _chr;
-
                 // Color change, icon, character: Begin or Next
                 if (_chr >= 0xFA && _chr <= 0xFE) {
                     caseEvent = true;
@@ -2142,7 +2121,7 @@ namespace soldier
                         m_datFile, evtMsg.Params["IdMessage"], _maxLgn * 16, m_myParams.WINDOW_MAX_Y));
                 }
 
-                evtWin.Params["Height"] = (long)(_maxLgn * 16 + 9);
+                evtWin.Params["Height"] = _maxLgn * 16 + 9;
             }
 
             if (pRedimCol)
@@ -2153,7 +2132,7 @@ namespace soldier
                         m_datFile, evtMsg.Params["IdMessage"], _col, m_myParams.WINDOW_MAX_X));
                 }
 
-                evtWin.Params["Width"] = (long)_col;
+                evtWin.Params["Width"] = _col;
             }
         }
 
@@ -2196,7 +2175,7 @@ namespace soldier
 
                         while (_evtMsgsIndex >= 0)
                         {
-                            m_entities[e].Scripts[s][_evtMsgsIndex].Params["IdMessage"] = (long)p_idMessageUsed;
+                            m_entities[e].Scripts[s][_evtMsgsIndex].Params["IdMessage"] = p_idMessageUsed;
 
                             _evtMsgsIndex = m_entities[e].Scripts[s].FindIndex(_evtMsgsIndex + 1,
                                 pObj => pObj.Params.ContainsKey("IdMessage") &&
@@ -2288,14 +2267,10 @@ namespace soldier
                 throw new FF7Exception("You must open a file before !");
 
             List<string> messages = new List<string>();
-            string tempString;
 
             for (int i = 0; i < m_messages.Length; i++)
             {
-                string dialog = m_messages[i];
-                tempString = m_res.DecodeString(dialog);
-
-                messages.Add(tempString);
+                messages.Add(m_res.DecodeString(m_messages[i]));
             }
 
             WriteLineLog("Loaded " + messages.Count + " message(s).");
@@ -2438,8 +2413,8 @@ namespace soldier
                                                 objWSiz.Params["IdWindow"] = evtCur.Params["IdWindow"];
                                                 objWSiz.Params["X"] = evtCur.Params["X"];
                                                 objWSiz.Params["Y"] = evtCur.Params["Y"];
-                                                objWSiz.Params["Width"] = (long)0;
-                                                objWSiz.Params["Height"] = (long)0;
+                                                objWSiz.Params["Width"] = 0;
+                                                objWSiz.Params["Height"] = 0;
 
                                                 listEvents.Insert(_evtMsgsIndex, objWSiz, true);
                                                 adWin = _evtMsgsIndex;
@@ -2494,8 +2469,8 @@ namespace soldier
                                                         objWSiz.Params["IdWindow"] = evtCur.Params["IdWindow"];
                                                         objWSiz.Params["X"] = evtCur.Params["X"];
                                                         objWSiz.Params["Y"] = evtCur.Params["Y"];
-                                                        objWSiz.Params["Width"] = (long)0;
-                                                        objWSiz.Params["Height"] = (long)0;
+                                                        objWSiz.Params["Width"] = 0;
+                                                        objWSiz.Params["Height"] = 0;
 
                                                         listEvents.Insert(_evtMsgsIndex, objWSiz, true);
 
@@ -2512,8 +2487,8 @@ namespace soldier
                                                         objWSiz.Params["IdWindow"] = evtCur.Params["IdWindow"];
                                                         objWSiz.Params["X"] = evtCur.Params["X"];
                                                         objWSiz.Params["Y"] = evtCur.Params["Y"];
-                                                        objWSiz.Params["Width"] = (long)0;
-                                                        objWSiz.Params["Height"] = (long)0;
+                                                        objWSiz.Params["Width"] = 0;
+                                                        objWSiz.Params["Height"] = 0;
 
                                                         listEvents.Insert(_evtMsgsIndex, objWSiz, true);
 
