@@ -293,21 +293,21 @@ namespace soldier
             m_sizeSections = 0;
             l_writer = new MemoryStream();
             l_iNumSection = 0;
-            foreach (byte[] l_iSection in m_sections)
+            foreach (byte[] l_section in m_sections)
             {
                 if (l_iNumSection >= FIRST_TEXT_SECTION)
-                    m_sizeSections += l_iSection.Length;
+                    m_sizeSections += l_section.Length;
 
                 l_mstream = new MemoryStream();
                 zos = new GZipOutputStream(l_mstream);
                 zos.SetLevel(9);
-                zos.Write(l_iSection, 0, l_iSection.Length);
+                zos.Write(l_section, 0, l_section.Length);
                 zos.Finish();
                 l_mstream.Capacity = (int)l_mstream.Length;
                 zos.Close();
 
                 l_writer.Write(BitConverter.GetBytes(l_mstream.ToArray().Length), 0, 2);
-                l_writer.Write(BitConverter.GetBytes(l_iSection.Length), 0, 2);
+                l_writer.Write(BitConverter.GetBytes(l_section.Length), 0, 2);
                 if (l_iNumSection <= FIRST_TEXT_SECTION)
                     l_writer.Write(BitConverter.GetBytes(l_iNumSection), 0, 2);
                 else
@@ -323,7 +323,7 @@ namespace soldier
 
             Console.WriteLine(String.Format("The size of text Sections is {0}/{1} bytes.", m_sizeSections, m_myParams.MAX_LEN_KERNEL));
             if (m_sizeSections > m_myParams.MAX_LEN_KERNEL)
-                throw new FF7Exception(String.Format("The size of text Sections cannot be larger than 24416 bytes (currently {0} bytes)!", m_sizeSections));
+                throw new FF7Exception(String.Format("The size of text Sections cannot be larger than {1} bytes (currently {0} bytes)!", m_sizeSections, m_myParams.MAX_LEN_KERNEL));
 
             return l_writer.ToArray();
         }
@@ -420,7 +420,7 @@ namespace soldier
                 throw new FF7Exception("You must open a file before!");
 
             l_messages = new List<string>();
-            l_messageKernelIndex = (int)BitConverter.ToUInt16(m_sections[(int)p_num], 0);
+            l_messageKernelIndex = BitConverter.ToUInt16(m_sections[(int)p_num], 0);
 
             for (int i = 0; i < (l_messageKernelIndex / 2); i++)
             {
@@ -506,20 +506,20 @@ namespace soldier
                 if (p_num == eKernelSections.BattleText)
                 {
                     List<byte> l_tempMessage;
-                    int l_iEOLPos;
+                    int l_iColorPos;
 
                     l_tempMessage = new List<byte>(Encoding.Latin1.GetBytes(l_encodedMessage));
-                    l_iEOLPos = 0;
-                    l_iEOLPos = l_tempMessage.FindIndex(l_iEOLPos, new Predicate<byte>(code =>
+                    l_iColorPos = 0;
+                    l_iColorPos = l_tempMessage.FindIndex(l_iColorPos, new Predicate<byte>(code =>
                     {
                         return code >= FIRST_COLOR_CODE && code <= LAST_COLOR_CODE;
                     }));
-                    while (l_iEOLPos >= 0)
+                    while (l_iColorPos >= 0)
                     {
-                        l_iEOLPos++;
-                        l_tempMessage.Insert(l_iEOLPos, COLOR_PADDING);
-                        l_tempMessage.Insert(l_iEOLPos, COLOR_PADDING);
-                        l_iEOLPos = l_tempMessage.FindIndex(l_iEOLPos, new Predicate<byte>(code =>
+                        l_iColorPos++;
+                        l_tempMessage.Insert(l_iColorPos, COLOR_PADDING);
+                        l_tempMessage.Insert(l_iColorPos, COLOR_PADDING);
+                        l_iColorPos = l_tempMessage.FindIndex(l_iColorPos, new Predicate<byte>(code =>
                         {
                             return code >= FIRST_COLOR_CODE && code <= LAST_COLOR_CODE;
                         }));

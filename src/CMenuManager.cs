@@ -61,7 +61,7 @@ namespace soldier
         private void SaveData(List<string> p_lstMsg, string p_fileName)
         {
             StrMenu infos = GetInfos(p_fileName);
-            UInt16 adr = BitConverter.ToUInt16(m_data, (int)infos.adrFirst);
+            UInt16 adr = BitConverter.ToUInt16(m_data, infos.adrFirst);
 
             foreach (string i_msg in p_lstMsg)
             {
@@ -79,7 +79,7 @@ namespace soldier
                         m_data[adr + i] = (byte)msg[i];
                     }
                 }
-                adr += (UInt16)infos.msgSize;
+                adr += infos.msgSize;
             }
 
         }
@@ -95,8 +95,8 @@ namespace soldier
             int j = 0;
             StrMenu infos = GetInfos(p_name);
 
-            ushort adr = BitConverter.ToUInt16(m_data, (int)infos.adrFirst);
-            ushort adrMax = BitConverter.ToUInt16(m_data, (int)infos.adrEnd);
+            ushort adr = BitConverter.ToUInt16(m_data, infos.adrFirst);
+            ushort adrMax = BitConverter.ToUInt16(m_data, infos.adrEnd);
 
             while (adr < adrMax)
             {
@@ -107,7 +107,7 @@ namespace soldier
                 }
                 lstMsg.Add(m_res.DecodeString(text));
 
-                adr += (ushort)infos.msgSize;
+                adr += infos.msgSize;
                 j = 0;
             }
 

@@ -121,14 +121,11 @@ namespace soldier
         /// </summary>
         private byte[] SaveSections()
         {
-            int totalUnpackSize = 0;
             MemoryStream mstream = new MemoryStream();
 
             int cpt = 0;
             foreach (byte[] section in m_sections)
             {
-                totalUnpackSize += section.Length;
-
                 MemoryStream cmpStream = new MemoryStream();
                 GZipOutputStream outStream = new GZipOutputStream(cmpStream);
                 outStream.SetLevel(9);
