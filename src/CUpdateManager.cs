@@ -112,7 +112,7 @@ namespace soldier
             for (uint i = 0; i < l_chunckNumber; i++)
             {
                 l_stream.Seek(i * m_myParams.S_SIZE, SeekOrigin.Begin);
-                l_stream.Read(l_buff, 0, (int)m_myParams.H_SIZE);
+                l_stream.Read(l_buff, 0, m_myParams.H_SIZE);
                 l_stream.Seek(m_myParams.D_SIZE + m_myParams.B_SIZE, SeekOrigin.Current);
 
                 if (l_buff[0x10] == m_shVoid[0] && l_buff[0x11] == m_shVoid[1] &&
@@ -192,16 +192,13 @@ namespace soldier
 
         private void CalculateFragmentation()
         {
-            FileInfo l_iso = new FileInfo(m_fileIso);
             FileInfo l_frag = new FileInfo(m_fileFrag);
-            long l_isoSize = l_iso.Length;
 
             if (m_fragmentation == null && !l_frag.Exists)
                 this.InitializeFragmentation();
             else
             {
                 FileStream l_stream = new FileStream(this.m_fileFrag, FileMode.Open);
-                this.m_fragmentation = new SortedList<uint, ushort>();
                 this.m_fragmentation = this.ReadFragmentation(l_stream);
                 l_stream.Close();
 
@@ -421,20 +418,20 @@ namespace soldier
 
             for (int i = 0; i < l_chunkCount - 1; i++)
             {
-                l_res.Write(m_preHeader, 0, (int)m_myParams.PH_SIZE);
+                l_res.Write(m_preHeader, 0, m_myParams.PH_SIZE);
                 l_header = this.Int2Header(p_sector + i);
                 l_res.Write(l_header, 0, 4);
-                l_res.Write(m_shData, 0, (int)m_myParams.SH_SIZE);
+                l_res.Write(m_shData, 0, m_myParams.SH_SIZE);
                 l_read = l_input.Read(l_data, 0, m_myParams.D_SIZE);
                 if (l_read != m_myParams.D_SIZE) throw new FF7Exception("Error reading");
                 l_res.Write(l_data, 0, m_myParams.D_SIZE);
-                l_res.Write(l_void, 0, (int)m_myParams.B_SIZE);
+                l_res.Write(l_void, 0, m_myParams.B_SIZE);
             }
             
-            l_res.Write(m_preHeader, 0, (int)m_myParams.PH_SIZE);
+            l_res.Write(m_preHeader, 0, m_myParams.PH_SIZE);
             l_header = this.Int2Header(p_sector + l_chunkCount - 1);
             l_res.Write(l_header, 0, 4);
-            l_res.Write(m_shEnd, 0, (int)m_myParams.SH_SIZE);
+            l_res.Write(m_shEnd, 0, m_myParams.SH_SIZE);
             l_read = l_input.Read(l_data, 0, l_finalDataSize);
             if (l_read != l_finalDataSize) throw new FF7Exception("Error reading");
             l_res.Write(l_data, 0, l_finalDataSize);
@@ -442,7 +439,7 @@ namespace soldier
             {
                 l_res.WriteByte(0x00);
             }
-            l_res.Write(l_void, 0, (int)m_myParams.B_SIZE);
+            l_res.Write(l_void, 0, m_myParams.B_SIZE);
 
             l_res.Capacity = (int)l_res.Length;
             
@@ -458,7 +455,7 @@ namespace soldier
             MemoryStream l_input = new MemoryStream(p_sectors);
             FileStream l_iso = new FileStream(p_iso, FileMode.Open);
 
-            if ((l_input.Length % (int)m_myParams.S_SIZE) != 0)
+            if ((l_input.Length % m_myParams.S_SIZE) != 0)
             {
                 l_input.Close();
                 l_iso.Close();
@@ -467,12 +464,12 @@ namespace soldier
             
             l_iso.Seek(p_sector * m_myParams.S_SIZE, SeekOrigin.Begin);
 
-            int l_chunkCount = (int)l_input.Length / (int)m_myParams.S_SIZE;
+            int l_chunkCount = (int)l_input.Length / m_myParams.S_SIZE;
 
             for (int i = 0; i < l_chunkCount; i++)
             {
-                l_input.Read(l_chunk, 0, (int)m_myParams.S_SIZE);
-                l_iso.Write(l_chunk, 0, (int)m_myParams.S_SIZE);
+                l_input.Read(l_chunk, 0, m_myParams.S_SIZE);
+                l_iso.Write(l_chunk, 0, m_myParams.S_SIZE);
             }
 
             l_input.Close();
@@ -526,7 +523,7 @@ namespace soldier
 
             while (!l_bEnd)
             {
-                l_stream.Read(l_header, 0, (int)m_myParams.H_SIZE);
+                l_stream.Read(l_header, 0, m_myParams.H_SIZE);
 
                 if (l_header[0x10] == m_shEnd[0] && l_header[0x11] == m_shEnd[1] &&
                     l_header[0x12] == m_shEnd[2] && l_header[0x13] == m_shEnd[3] &&
@@ -555,7 +552,7 @@ namespace soldier
         private void UpdateFAT_Init(uint p_secteurInit, uint p_tailleInit, uint p_newSect, uint p_newTaille)
         {
             StrArboFile l_init = new StrArboFile();
-            bool l_bool = false;
+            bool l_found = false;
 
             foreach (StrArbo l_folder in this.m_arbo)
             {
@@ -565,11 +562,11 @@ namespace soldier
                 if (index >= 0)
                 {
                     l_init = l_folder.Files[index];
-                    l_bool = true;
+                    l_found = true;
                     break;
                 }
             }
-            if (!l_bool) throw new FF7Exception("File not found in iso [" + this.m_fileIso + "]!");
+            if (!l_found) throw new FF7Exception("File not found in iso [" + this.m_fileIso + "]!");
             
             uint l_initSect = l_init.FileSector;
             uint l_initSize = l_init.FileSize;
@@ -622,7 +619,7 @@ namespace soldier
         private void UpdateFAT_MNU(uint p_secteurInit, uint p_tailleInit, uint p_newSect, uint p_newTaille)
         {
             StrArboFile l_init = new StrArboFile();
-            bool l_bool = false;
+            bool l_found = false;
 
             foreach (StrArbo l_folder in this.m_arbo)
             {
@@ -632,11 +629,11 @@ namespace soldier
                 if (index >= 0)
                 {
                     l_init = l_folder.Files[index];
-                    l_bool = true;
+                    l_found = true;
                     break;
                 }
             }
-            if (!l_bool) throw new FF7Exception("File not found in iso [" + this.m_fileIso + "]!");
+            if (!l_found) throw new FF7Exception("File not found in iso [" + this.m_fileIso + "]!");
 
             uint l_initSect = l_init.FileSector;
             uint l_initSize = l_init.FileSize;
@@ -860,17 +857,17 @@ namespace soldier
         private void UpdateFAT_World(uint p_secteurInit, uint p_tailleInit, uint p_newSect, uint p_newTaille)
         {
             byte[] l_header = new byte[8];
-            StrArboFile l_field = this.FindFile("WORLD.BIN");
+            StrArboFile l_world = this.FindFile("WORLD.BIN");
 
-            uint l_fieldSect = l_field.FileSector;
-            uint l_fieldSize = l_field.FileSize;
-            byte[] l_fieldBuf = this.ExtractFile(l_fieldSect, l_fieldSize);
+            uint l_worldSect = l_world.FileSector;
+            uint l_worldSize = l_world.FileSize;
+            byte[] l_worldBuf = this.ExtractFile(l_worldSect, l_worldSize);
             MemoryStream l_file = new MemoryStream();
-            l_file.Write(l_fieldBuf, 0, (int)l_fieldSize);
+            l_file.Write(l_worldBuf, 0, (int)l_worldSize);
             l_file.Seek(0, SeekOrigin.Begin);
             l_file.Read(l_header, 0, 8);
             long l_originalSize = BitConverter.ToInt32(l_header, 0);
-            byte[] l_tmp = new byte[l_fieldSize - 8];
+            byte[] l_tmp = new byte[l_worldSize - 8];
             l_file.Read(l_tmp, 0, l_tmp.Length);
             MemoryStream l_fileZip = new MemoryStream();
             l_fileZip.Write(l_tmp, 0, l_tmp.Length);
@@ -932,37 +929,37 @@ namespace soldier
         private void InitializeFAT()
         {
             byte[] l_lbuff = new byte[4];
-            string l_sbuff = "";
+            string l_name = "";
             byte[] l_chunk = new byte[m_myParams.H_SIZE];
-            uint l_lshort;
+            uint l_folderSector;
 
             MemoryStream l_root = new MemoryStream(this.ExtractFile(18));
 
-            int l_short = l_root.ReadByte();
-            while (l_short > 0)
+            int l_nameLength = l_root.ReadByte();
+            while (l_nameLength > 0)
             {
                 l_root.Seek(1, SeekOrigin.Current);
                 l_root.Read(l_lbuff, 0, 4);
-                l_lshort = BitConverter.ToUInt32(l_lbuff, 0);
+                l_folderSector = BitConverter.ToUInt32(l_lbuff, 0);
                 l_root.Seek(2, SeekOrigin.Current);
-                l_sbuff = "";
+                l_name = "";
 
-                for (int i = 0; i < l_short; i++)
+                for (int i = 0; i < l_nameLength; i++)
                 {
-                    l_sbuff = l_sbuff + Convert.ToChar(l_root.ReadByte());
+                    l_name = l_name + Convert.ToChar(l_root.ReadByte());
                 }
-                if (l_short == 1) l_sbuff = "ROOT";
+                if (l_nameLength == 1) l_name = "ROOT";
 
-                if ((l_short % 2) != 0)
+                if ((l_nameLength % 2) != 0)
                     l_root.Seek(1, SeekOrigin.Current);
 
                 StrArbo l_folder = new StrArbo();
 
-                l_folder.FolderName = l_sbuff;
-                l_folder.FolderSector = (uint)l_lshort;
+                l_folder.FolderName = l_name;
+                l_folder.FolderSector = l_folderSector;
                 m_arbo.Add(l_folder);
 
-                l_short = l_root.ReadByte();
+                l_nameLength = l_root.ReadByte();
             }
 
             FileStream l_iso = new FileStream(m_fileIso, FileMode.Open);
@@ -970,19 +967,19 @@ namespace soldier
             for (int i = 0; i < m_arbo.Count; i++)
             {
                 m_arbo[i].Files = new List<StrArboFile>();
-                bool l_bool = false;
+                bool l_lastSector = false;
                 int l_sect = 0;
 
-                while (!l_bool)
+                while (!l_lastSector)
                 {
                     l_iso.Seek((m_arbo[i].FolderSector + l_sect) * m_myParams.S_SIZE, SeekOrigin.Begin);
-                    l_iso.Read(l_chunk, 0, (int)m_myParams.H_SIZE);
+                    l_iso.Read(l_chunk, 0, m_myParams.H_SIZE);
 
                     if (l_chunk[0x10] == m_shEnd[0] && l_chunk[0x11] == m_shEnd[1] &&
                         l_chunk[0x12] == m_shEnd[2] && l_chunk[0x13] == m_shEnd[3] &&
                         l_chunk[0x14] == m_shEnd[4] && l_chunk[0x15] == m_shEnd[5] &&
                         l_chunk[0x16] == m_shEnd[6] && l_chunk[0x17] == m_shEnd[7])
-                    { l_bool = true; }
+                    { l_lastSector = true; }
 
                     byte l_length = (byte)l_iso.ReadByte();
                     while (l_length > 0)
@@ -996,23 +993,23 @@ namespace soldier
                         l_iso.Read(l_lbuff, 0, 4);
                         l_file.FileSize = BitConverter.ToUInt32(l_lbuff, 0);
                         l_iso.Seek(18, SeekOrigin.Current);
-                        l_short = l_iso.ReadByte();
-                        l_sbuff = "";
-                        for (int j = 0; j < l_short; j++)
+                        l_nameLength = l_iso.ReadByte();
+                        l_name = "";
+                        for (int j = 0; j < l_nameLength; j++)
                         {
-                            l_sbuff = l_sbuff + Convert.ToChar(l_iso.ReadByte());
+                            l_name = l_name + Convert.ToChar(l_iso.ReadByte());
                         }
 
-                        if (l_sbuff.LastIndexOf(';') > 0)
-                            l_sbuff = l_sbuff.Remove(l_sbuff.LastIndexOf(';'), 2);
+                        if (l_name.LastIndexOf(';') > 0)
+                            l_name = l_name.Remove(l_name.LastIndexOf(';'), 2);
 
-                        if ((l_short % 2) != 0)
+                        if ((l_nameLength % 2) != 0)
                             l_iso.Seek(1, SeekOrigin.Current);
 
-                        l_file.FileName = l_sbuff;
+                        l_file.FileName = l_name;
                         m_arbo[i].Files.Add(l_file);
 
-                        l_iso.Position = (long)(l_file.FileRecordLocation + l_length);
+                        l_iso.Position = l_file.FileRecordLocation + l_length;
                         l_length = (byte)l_iso.ReadByte();
                     }
 
