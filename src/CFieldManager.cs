@@ -592,7 +592,7 @@ namespace soldier
 
             //Begin MessagesTableAdr
             m_adrTable = offsetS;
-            ms.Seek(32, SeekOrigin.Begin);
+            ms.Seek(m_myParams.SIZE_HEADER + m_myParams.ADR_TABLE, SeekOrigin.Begin);
             ms.Write(BitConverter.GetBytes(m_adrTable), 0, 2);
             //End MessagesTableAdr
 
@@ -1490,11 +1490,11 @@ namespace soldier
             Array.Copy(m_decFile, 0, m_decHeader, 0, m_decHeader.Length);
 
             m_nbrUnkNames = m_decFile[m_myParams.SIZE_HEADER + m_myParams.NB_NAMES];
-            m_unk         = m_decFile[28 + 1];
+            m_unk         = m_decFile[m_myParams.SIZE_HEADER + 1];
             m_nbrAkaos    = m_decFile[m_myParams.SIZE_HEADER + m_myParams.NB_DATA];
 
             m_unk3 = new byte[9];
-            Array.Copy(m_decFile, 28 + 7, m_unk3, 0, m_unk3.Length);
+            Array.Copy(m_decFile, m_myParams.SIZE_HEADER + 7, m_unk3, 0, m_unk3.Length);
 
             // Extraction des noms des scripts 'bizarres'
             m_unkNames = new string[m_nbrUnkNames];
@@ -1589,8 +1589,8 @@ namespace soldier
             }
 
             // Le bloc d'informations des modèles est à la toute fin du fichier
-            int posModels = m_decFile.Length - 4 - 8 * m_decFile[28 + 3];
-            for (int i = 0; i < m_decFile[28 + 3]; i++)
+            int posModels = m_decFile.Length - 4 - 8 * m_decFile[m_myParams.SIZE_HEADER + 3];
+            for (int i = 0; i < m_decFile[m_myParams.SIZE_HEADER + 3]; i++)
             {
                 int p = posModels + 4 + i * 8;
                 StrModelInfos infos = new StrModelInfos();
